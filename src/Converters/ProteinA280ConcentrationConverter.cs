@@ -1,0 +1,97 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+using Pegasus.Common.Constants;
+
+namespace Pegasus.Client.Core.CommonUI.Converters
+{
+    /// <summary>
+    /// Formats A280 protein concentration. Slot 0 is the value, slot 1 a ProteinUnitsEnum and slot
+    /// 2 an optional validity flag read only when exactly three values are bound.
+    /// </summary>
+    public class ProteinA280ConcentrationConverter : IMultiValueConverter
+    {
+        /// <summary>
+        /// Converts source values to a value for the binding target. The data binding engine calls this method when it propagates the values from source bindings to the binding target.
+        /// </summary>
+        /// <param name="values">The array of values that the source bindings in the <see cref="T:System.Windows.Data.MultiBinding" /> produces. The value <see cref="F:System.Windows.DependencyProperty.UnsetValue" /> indicates that the source binding has no value to provide for conversion.</param>
+        /// <param name="targetType">The type of the binding target property.</param>
+        /// <param name="parameter">The converter parameter to use.</param>
+        /// <param name="culture">The culture to use in the converter.</param>
+        /// <returns>
+        /// A converted value.If the method returns null, the valid null value is used.A return value of <see cref="T:System.Windows.DependencyProperty" />.<see cref="F:System.Windows.DependencyProperty.UnsetValue" /> indicates that the converter did not produce a value, and that the binding will use the <see cref="P:System.Windows.Data.BindingBase.FallbackValue" /> if it is available, or else will use the default value.A return value of <see cref="T:System.Windows.Data.Binding" />.<see cref="F:System.Windows.Data.Binding.DoNothing" /> indicates that the binding does not transfer the value or use the <see cref="P:System.Windows.Data.BindingBase.FallbackValue" /> or the default value.
+        /// </returns>
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            if(values == null)
+                return "";
+
+            var isValueValid = true;
+
+            if (values.Length == 3 && values[2] != null)
+            {
+                bool.TryParse(values[2].ToString(), out isValueValid);
+            }
+
+            // An unset value only blanks out when it is also invalid; a valid unset value falls
+            // through and is shown as its own ToString text.
+            if (values.Length == 0 || values[0] == DependencyProperty.UnsetValue)  
+            {
+                if (!isValueValid)
+                {
+                    return string.Empty;
+                }
+            }
+
+            // values[0] is indexed without a length check, so an empty array throws here when the
+            // value is valid.
+            var strConc = values[0].ToString();
+            double valDouble;
+
+            if (!Double.TryParse(strConc, out valDouble))
+            {
+                if (isValueValid)
+                {
+                    return strConc;
+                }
+
+                return string.Empty;
+            }
+
+            // Zero is blanked only for invalid readings; a valid zero still displays.
+            if (valDouble == 0 && !isValueValid)
+            {
+                return string.Empty;
+            }
+
+            if ((ProteinUnitsEnum)values[1] == ProteinUnitsEnum.Microgram)
+            {
+                // ug/mL
+                return Math.Round(valDouble, 3).ToString(culture);
+            }
+            else
+            {
+                // Non-microgram units scale by 1000 with one decimal, for example 0.1234 becomes
+                // 123.4.
+                return Math.Round(valDouble * 1000d, 1).ToString(culture);
+            }
+        }
+
+        /// <summary>
+        /// Converts a binding target value to the source binding values.
+        /// </summary>
+        /// <param name="value">The value that the binding target produces.</param>
+        /// <param name="targetTypes">The array of types to convert to. The array length indicates the number and types of values that are suggested for the method to return.</param>
+        /// <param name="parameter">The converter parameter to use.</param>
+        /// <param name="culture">The culture to use in the converter.</param>
+        /// <returns>
+        /// An array of values that have been converted from the target value back to the source values.
+        /// </returns>
+        /// <exception cref="NotSupportedException"></exception>
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

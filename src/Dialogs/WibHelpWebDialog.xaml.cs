@@ -1,0 +1,38 @@
+using CommonServiceLocator;
+using Pegasus.Client.Core.Infrastructure;
+using Prism.Services.Dialogs;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+
+namespace Pegasus.Client.Core.CommonUI.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for WibHelpWebDialog.xaml
+    /// </summary>
+    public partial class WibHelpWebDialog : UserControl
+    {
+        public WibHelpWebDialogViewModel ViewModel { get; set; }
+        public WibHelpWebDialog()
+        {
+            InitializeComponent();
+            // Centres the resolved dialog window on the main application window.
+            var window = ServiceLocator.Current.GetInstance<IDialogWindow>() as Window;
+            if (window != null)
+            {
+                window.Owner = GlobalSettings.MainWindow;
+                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            }
+            ViewModel = (WibHelpWebDialogViewModel)DataContext;
+            // The view model drives navigation through this control, so it must be attached before
+            // the dialog opens.
+            ViewModel.WibHelpWebBrowser = WibHelpBrowser;
+        }
+
+        private void WibHelpBrowser_OnNavigated(object sender, NavigationEventArgs e)
+        {
+            // Back availability changes after each navigation, so the command state is refreshed.
+            ViewModel.PreviousPageCommand.RaiseCanExecuteChanged();
+        }
+    }
+}
