@@ -10,9 +10,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 
         public CleanSampleAreaDialogViewModel()
         {
-            // Title uses the cuvette text whenever UseCuvette is set, even for DiagnosticsPV,
-            // where the message does not.
-            Title = GlobalSettings.UseCuvette ? Strings.CleanSampleAreaCMsgStr : Strings.CleanSampleAreaMsgStr;
+            Title = Strings.PrepareInstrumentTitleStr;
             if (GlobalSettings.CurrentApplicationType == "DiagnosticsPV")
             {
                 Message = Strings.CleanSampleAreaMsgStr;

@@ -58,10 +58,10 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             {
                 InitForCuvette();
             }
-            // The reading is only taken from replies to a GetConfig request, and only while the
+            // The reading is taken only from GetCuvetteSettings replies, and only while the
             // cuvette is in use. Other config events only refresh the text.
             if (message.Config != null && 
-                message.Config.LastAction == Common.Contracts.Instrument.TransferObjects.InstrumentRequestTO.RequestType.GetConfig &&
+                message.Config.LastAction == Common.Contracts.Instrument.TransferObjects.InstrumentRequestTO.RequestType.GetCuvetteSettings &&
                 ConfigurationData.UseCuvette)
             {
                 CurentCuvetteSettings.HeaterTempReading = message.Config.HeaterTempReading;

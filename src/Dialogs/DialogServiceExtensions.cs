@@ -83,7 +83,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
         /// <param name="message"></param>
         /// <param name="callback"></param>
         public static void ShowNotification(this IDialogService dialogService, string title, string message,
-                                Action<IDialogResult> callback)
+                                Action<IDialogResult> callback = null)
         {
             // The close condition is always true, so nothing in the close condition holds the
             // dialog open.

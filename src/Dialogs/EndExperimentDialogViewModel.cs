@@ -312,8 +312,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
         }
 
         /// <summary>
-        /// A failed export with no exception writes no audit entry. On success the sign dialog is
-        /// opened again on the UI thread, with no reason passed.
+        /// A failed export with no exception writes no audit entry. On success a notification is
+        /// shown on the UI thread.
         /// </summary>
         private void Handle(IExperimentExportEvent message)
         {
@@ -323,9 +323,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 {
                     Infrastructure.Extensions.RunOnUI(() =>
                     { 
-                        _dialogService.ShowNotification(Strings.VerifySignedMethod, Strings.SuccessfullySignedMethod);
-
-                        ShowSignDialogAndReturn();
+                        _dialogService.ShowNotification(Strings.VerifySignedMethod, Strings.SuccessfullySignedExperiment);
                     });
 
                  

@@ -444,7 +444,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             Processed = 0;
             IsVisiable = true;
 
-            if (!GlobalSettings.HasNoSecurity && GlobalSettings.SecurityService.GetBooleanPolicyValue("options ForceSignImporting"))
+            if (!GlobalSettings.HasNoSecurity && GlobalSettings.SecurityService.GetBooleanPolicyValue("options ForceSignExporting"))
             {
                 ShowSignDialogAndReturn();
             }
@@ -532,10 +532,9 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 {
                     Extensions.RunOnUI(() =>
                     {
-                        _dialogService.ShowNotification(Strings.VerifySignedMethod, Strings.SuccessfullySignedMethod);
-                        ShowSignDialogAndReturn();
+                        _dialogService.ShowNotification(Strings.VerifySignedMethod, Strings.SuccessfullySignedExperiment);
                     });
-                    var description = string.Format("Experiment export " + this.ExperimentName + " was signed.");
+                    var description = string.Format("Experiment export " + ExperimentDetails[0].ExperimentName + " was signed.");
                     var descriptions = new List<string> { description, message.Reason, "" };
 
                     GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.SignatureSucceeded, AuditEventCategory.TransactionFailed, AuditEventSeverity.Informational,

@@ -143,6 +143,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 				// match, a null item is added.
 				ReasonsCollection.Add(GlobalSettings.SecurityService.SignatureReasons.Where(r=>r.Contains(SpecifiedReason)).FirstOrDefault());
 			}
+			// Pre-select the first reason offered, as the ReasonsCollection setter does.
+			ReasonString = ReasonsCollection.FirstOrDefault() ?? ReasonString;
 
 			// Policies are phrased as prohibitions, so each flag is negated.
 			AllowCancelSignature = !GlobalSettings.SecurityService.GetBooleanPolicyValue("options PreventSignCancellation");

@@ -601,7 +601,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                         break;
                     }
                     // empty number
-                    if ((theValue.Length - iComma) == 0)
+                    if ((theValue.Length - iComma) == 1)
                     {
                         isOk = false;
                         errorMessage = Resources.Localization.Strings.IDS_WrongArgInArea;

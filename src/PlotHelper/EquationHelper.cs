@@ -25,8 +25,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
 
         /// <summary>
         /// Coefficients are indexed by power: [0] is the constant term, [1] the X term, and so on.
-        /// With null or fewer than two coefficients the result is an empty string. Example: Linear
-        /// with {0.1, 2, -0.5} gives "Y = -0.50000X² + 2.00000X + 0.10000".
+        /// With null or fewer than two coefficients the result is an empty string. Example:
+        /// SecondDegreePoly with {0.1, 2, -0.5} gives "Y = -0.50000X² + 2.00000X + 0.10000".
         /// </summary>
         public static string GetEquationFromStandardDataVectors(
             CurveTypeEnum curveType,
@@ -38,17 +38,20 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 equation = "Y = ";
                 switch (curveType)
                 {
-                    // ZeroThrough prints only the slope, since the line passes through the origin.
-                    case CurveTypeEnum.ZeroThrough:
+                    // Prints only the slope, since the line passes through the origin.
+                    case CurveTypeEnum.LinearThruZero:
                         equation += correctionPolynomialList[1].ToString("F5") +
                                     "X";
                         break;
-                    case CurveTypeEnum.OnePoint:
+                    case CurveTypeEnum.Linear:
                         equation += correctionPolynomialList[1].ToString("F5") +
                                     "X" + GetEquationPart(correctionPolynomialList[0], "");
                         break;
-                    case CurveTypeEnum.Quadratic:
-                        // Quadratic prints the X² and X terms and leaves out the constant term.
+                    // Interpolation between the standards has no single equation.
+                    case CurveTypeEnum.Linear2Point:
+                        return string.Empty;
+                    case CurveTypeEnum.SecondDegreePolyThruZero:
+                        // Prints the X² and X terms and leaves out the constant term.
                         if (correctionPolynomialList.Count >= 3)
                         {
                             equation += correctionPolynomialList[2].ToString("F5") +
@@ -56,9 +59,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                         }
 
                         break;
-                    case CurveTypeEnum.Linear:
-                        // Linear is printed as three terms and needs at least three coefficients,
-                        // so a two-element list yields only "Y = ".
+                    case CurveTypeEnum.SecondDegreePoly:
                         if (correctionPolynomialList.Count >= 3)
                         {
                             equation += correctionPolynomialList[2].ToString("F5") +
@@ -67,8 +68,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                         }
 
                         break;
-                    case CurveTypeEnum.Cubic:
-                        // Cubic leaves out the constant term, the same way Quadratic does.
+                    case CurveTypeEnum.ThirdDegreePolyThruZero:
+                        // Leaves out the constant term, as SecondDegreePolyThruZero does.
                         if (correctionPolynomialList.Count >= 4)
                         {
                             equation += correctionPolynomialList[3].ToString("F5") +
@@ -78,7 +79,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
 
                         break;
 
-                    case CurveTypeEnum.Unknown:
+                    case CurveTypeEnum.ThirdDegreePoly:
                         if (correctionPolynomialList.Count >= 4)
                         {
                             equation += correctionPolynomialList[3].ToString("F5") +

@@ -154,7 +154,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
 
             IVectorAxis xAxis = null;
             IVectorAxis yAxis = null;
-            VectorTools.GetXYPairs(ref dv, ref xAxis, ref yAxis);
+            VectorTools.GetXYPairs(ref dv, out xAxis, out yAxis);
             // Empty arrays are used when an axis is missing, so the point loop below adds nothing.
             double[] xData = new double[0];
             double[] yData = new double[0];

@@ -18,7 +18,6 @@ using OxyPlot.Series;
 using OxyPlot.Wpf;
 using Pegasus.Client.Core.Domain.DataExtraction;
 using Pegasus.Client.Core.Infrastructure;
-using Pegasus.Client.Core.Infrastructure.Extensions;
 using Pegasus.Client.Core.Infrastructure.Services;
 using Pegasus.Client.Core.Messaging;
 using Pegasus.Client.Core.Resources.Localization;
@@ -94,7 +93,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 "Print Experiment:" + FirstDatum.ExperimentName + "."
             };
 
-            var description = string.Format("Export Experiment:" + FirstDatum.ExperimentName + ".");
+            var description = string.Format("Print Experiment:" + FirstDatum.ExperimentName + ".");
             GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.PrintingReport, AuditEventCategory.UserAction, AuditEventSeverity.Information, audit, description, Guid.NewGuid(), "Print");
         }
 
@@ -404,7 +403,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 }
 
                 var model = ReportHelper.GeneratePlot(dataVectors, false);
-                var plot = new PlotView
+                var plot = new OxyPlot.Wpf.PlotView
                 {
                     Model = model,
                     IsEnabled = false,
@@ -419,7 +418,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                     var data = new SpectralDataInfo();
                     SpectralDataHelper.ExtractSampleSpectralData(md, data);
                     var model = ReportHelper.GeneratePlot(new List<IDataVector> { data.DataVector }, false);
-                    var plot = new PlotView
+                    var plot = new OxyPlot.Wpf.PlotView
                     {
                         Model = model,
                         IsEnabled = false,

@@ -153,7 +153,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
             // Tables are appended here only when everything fit on one page. Paged output has
             // already been appended above.
-            if (DataGrid != null & isLastPage)
+            if (grids.Any() & isLastPage)
             {
                 foreach (var grid in grids)
                 {

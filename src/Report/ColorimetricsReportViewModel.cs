@@ -265,7 +265,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 curvePlotModel.InvalidatePlot(true);
                 curvePlotModel.Background = OxyColors.White;
                 curvePlotModel.PlotAreaBackground = OxyColors.White;
-                PlotView chartContainer = new PlotView();
+                OxyPlot.Wpf.PlotView chartContainer = new OxyPlot.Wpf.PlotView();
                 chartContainer.Model = curvePlotModel;
                 // The plot is only rendered for printing, so user interaction is disabled.
                 chartContainer.IsEnabled = false;

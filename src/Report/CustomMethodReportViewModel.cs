@@ -187,7 +187,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                     svModel.InvalidatePlot(true);
                     svModel.Background = OxyColors.White;
                     svModel.PlotAreaBackground = OxyColors.White; 
-                    var plotView = new PlotView();
+                    var plotView = new OxyPlot.Wpf.PlotView();
                     plotView.Model = svModel;
                     // The plot is disabled so the printed report shows a static image with no zoom
                     // or pan.

@@ -108,7 +108,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                     {
                         OxyPlot.PlotModel oxyModel = ReportHelper.GeneratePlot(lst, true);
 
-                        var plotView = new PlotView();
+                        var plotView = new OxyPlot.Wpf.PlotView();
                         plotView.Model = oxyModel;
 
                         plotView.IsEnabled = false;

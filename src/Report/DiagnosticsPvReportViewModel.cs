@@ -145,7 +145,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                     }
                 }
 
-                var plotViewTrend = new PlotView()
+                var plotViewTrend = new OxyPlot.Wpf.PlotView()
                 {
                     Model = plotModelTrend,
                     IsEnabled = false,
@@ -202,7 +202,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                         // spectrum.
                         var plotModelSpectrum = ReportHelper.GeneratePlot(specData.SpectrumVectors.ToList(), false);
 
-                        var plotView = new PlotView()
+                        var plotView = new OxyPlot.Wpf.PlotView()
                         {
                             Model = plotModelSpectrum,
                             IsEnabled = false,

@@ -339,10 +339,9 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
                         foreach (int wavelength in AbsorbanceWavelengths)
                         {
-                            double dataValue;
-                            VectorTools.ExtractElement(data.DataVector, wavelength, out dataValue);
-                            // Values are rounded to one decimal, so 0.456 is stored as 0.5.
-                            data.NucleicAcidAbsorbances.Add(Math.Round(dataValue,1));
+                            double dataValue = 0;
+                            VectorTools.ExtractElement(data.DataVector, wavelength, ref dataValue);
+                            data.NucleicAcidAbsorbances.Add(Math.Round(dataValue,3));
                         }
                     }
                 }

@@ -29,7 +29,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
         /// <param name="label">The label to display above the plot</param>
         /// <param name="plot">The plot to add to the report</param>
         public static void AppendPlot(ref FixedDocument report, ref FixedPage currentPage,
-            ref Grid currentGrid, string label, PlotView plot)
+            ref Grid currentGrid, string label, OxyPlot.Wpf.PlotView plot)
         {
             // Set only when this call starts a new page; the plot then fills rows 0 and 1, and the
             // page is added to the report here.
@@ -406,7 +406,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 var dataVector = dataVectors[0];
                 // The bottom axis title uses this first vector's x unit. A null xAxis leaves a
                 // null cast to AxisTypes, which throws.
-                VectorTools.GetXYPairs(ref dataVector, ref xAxis, ref yAxis);
+                VectorTools.GetXYPairs(ref dataVector, out xAxis, out yAxis);
 
                 // Set the left axis
                 model.Axes.Add(new LinearAxis
@@ -453,7 +453,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                     var dataVector = dataVectors[i];
                     // GetXYPairs takes the vector by ref, so a copy is passed rather than the list
                     // element.
-                    VectorTools.GetXYPairs(ref dataVector, ref xAxis, ref yAxis);
+                    VectorTools.GetXYPairs(ref dataVector, out xAxis, out yAxis);
 
                     // With more than one vector, colours cycle through the palette by index. For
                     // example, the sixth vector (i = 5) reuses the first colour.

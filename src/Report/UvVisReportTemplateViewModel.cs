@@ -101,6 +101,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
             var firstDatum = Data.First();
             var dataGrids = new List<DataGrid>();
             double absorptioncevalue = 0;
+            var isLastPage = true;
             if (firstDatum != null)
             {
                 var spectralData = new List<SpectralDataInfo>();
@@ -126,6 +127,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 // if we have more than 21 rows then reduce, using 21 rows as a standard
                 if (spectralData.Count > NumRowsOnPage)
                 {
+                    isLastPage = false;
                     var numPages = spectralData.Count / NumRowsOnPage;
                     var extraRows = spectralData.Count - (numPages * NumRowsOnPage);
 
@@ -177,9 +179,9 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 }
             }
 
-            // This appends whatever dataGrids still holds. In the paged branch that is the grids
-            // from the last GenerateDataGrid call, and it uses the results header.
-            if (dataGrids.Any())
+            // Tables are appended here only when everything fit on one page. Paged output has
+            // already been appended above.
+            if (dataGrids.Any() && isLastPage)
             {
                 foreach (var dataGrid in dataGrids)
                 {

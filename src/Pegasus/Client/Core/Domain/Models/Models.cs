@@ -1,0 +1,7 @@
+namespace Pegasus.Client.Core.Domain.Models.LIMS
+{
+}
+
+namespace Pegasus.Client.Core.Domain.Models.Visualization
+{
+}

@@ -1,0 +1,14 @@
+using Pegasus.Client.Core.Infrastructure;
+
+namespace Pegasus.Client.Core.Messaging
+{
+    public interface IConnectionStateChanged
+    {
+        ConnectionState NewState { get; }
+    }
+
+    public class ConnectionStateChanged : IConnectionStateChanged
+    {
+        public ConnectionState NewState { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Pegasus.Client.Core.Messaging
+{
+    /// <summary>
+    /// Tells that the instrument's serial number (and firmware) in ConfigurationData were re-read.
+    /// </summary>
+    public interface ISerialNumberChanged
+    {
+        bool IsChanged { get; }
+    }
+
+    public class SerialNumberChanged : ISerialNumberChanged
+    {
+        public bool IsChanged { get; set; }
+    }
+}

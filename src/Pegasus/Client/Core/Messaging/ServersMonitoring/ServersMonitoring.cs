@@ -1,0 +1,3 @@
+namespace Pegasus.Client.Core.Messaging.ServersMonitoring
+{
+}

@@ -1,0 +1,3 @@
+namespace Pegasus.Common.Contracts.Instrument.Methods.Runtime
+{
+}

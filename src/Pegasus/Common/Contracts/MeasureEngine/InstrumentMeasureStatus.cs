@@ -1,0 +1,10 @@
+namespace Pegasus.Common.Contracts.MeasureEngine
+{
+    public enum InstrumentMeasureStatus
+    {
+        Uninitialized,
+        AutoBlanking,
+        AutoMeasureReady,
+        AutoMeasuring
+    }
+}

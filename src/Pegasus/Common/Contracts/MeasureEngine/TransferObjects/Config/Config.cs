@@ -1,0 +1,3 @@
+namespace Pegasus.Common.Contracts.MeasureEngine.TransferObjects.Config
+{
+}

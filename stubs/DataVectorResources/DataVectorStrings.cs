@@ -1,0 +1,25 @@
+// Stand-in for the maker's DataVectorResources library: display titles of axis units.
+using DataVectorInterfaces;
+
+namespace DataVectorResources
+{
+    public static class DataVectorStrings
+    {
+        public static string GetLongAxisTitle(AxisTypes axisType)
+        {
+            switch (axisType)
+            {
+                case AxisTypes.Wavelength:
+                    return "Wavelength (nm)";
+                case AxisTypes.Absorbance:
+                    return "Absorbance";
+                case AxisTypes.Concentration:
+                    return "Concentration";
+                case AxisTypes.Intensity:
+                    return "Intensity (counts)";
+                default:
+                    return axisType.ToString();
+            }
+        }
+    }
+}
