@@ -449,7 +449,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 ShowSignDialogAndReturn();
             }
 
-            var dataExporter = new DataExporter {Experiments = ExperimentDetails, LocalPath = SavedPath, ExportMeasurementData = ExportTblTsv, ExportSpectrumData = ExportTsv};
+            var dataExporter = new DataExporter {Experiments = ExperimentDetails, LocalPath = SavedPath, ExportMeasurementData = GlobalSettings.ExportTblTsv, ExportSpectrumData = GlobalSettings.ExportTsv};
 
             GlobalSettings.IsAutoExport = false;
             dataExporter.Export(() =>

@@ -11,12 +11,12 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
         public override void OnDialogOpened(IDialogParameters parameters)
         {
             base.OnDialogOpened(parameters);
-            // A missing or null value keeps what a derived constructor set.
+            // A missing, null or empty value keeps what a derived constructor set.
             parameters.TryGetValue("Title", out string title);
             parameters.TryGetValue("Message", out string message);
-            if (title != null)
+            if (!string.IsNullOrEmpty(title))
                 Title = title;
-            if (message != null)
+            if (!string.IsNullOrEmpty(message))
                 Message = message;
         }
     }

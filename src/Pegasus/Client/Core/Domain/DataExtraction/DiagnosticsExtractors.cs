@@ -89,6 +89,8 @@ namespace Pegasus.Client.Core.Domain.DataExtraction
         private IntensityCheckSpectralData Process(string band, string name)
         {
             var vector = _blob.Vector(_prefix + band + "Spectrum");
+            if (vector != null)
+                vector.Title = name; // the report's legend names each band by its vector's title
             return new IntensityCheckSpectralData
             {
                 Id = CurrentMeasurement?.Id ?? Guid.Empty,

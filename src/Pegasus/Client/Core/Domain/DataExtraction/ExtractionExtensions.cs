@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataStorage.SharedObjects;
 using Pegasus.Client.Core.ViewObjects;
+using Pegasus.Common.Constants;
 using Pegasus.Common.Contracts.Instrument.TransferObjects;
 
 namespace Pegasus.Client.Core.Domain.DataExtraction
@@ -51,6 +52,9 @@ namespace Pegasus.Client.Core.Domain.DataExtraction
         {
             var data = Make<ColorimetricsSpectralData>(measurement, out var blob);
             data.IsStandard = measurement.MeasurementType == "Standard";
+            // The unit is stored as the "ProteinUnit" setting (read so by the reports too).
+            if (blob.Settings.TryGetValue("ProteinUnit", out var unit))
+                data.ConcUnit = (ProteinUnitsEnum)System.Enum.Parse(typeof(ProteinUnitsEnum), unit);
             MeasurementBlob.Fill(data.StandardDataInfo, blob.Settings);
             data.QuantResultList = ToObjects(blob.Results);
             return data;

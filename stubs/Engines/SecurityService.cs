@@ -1,0 +1,59 @@
+// Stand-in for the security service: audit trail in memory, policies from a table the host sets, the signing reasons.
+using System;
+using System.Collections.Generic;
+using NanoDropOne.Clients.Core.Interfaces.Security;
+using SecurityInterfaces;
+
+namespace Engines
+{
+    public class AuditRecord
+    {
+        public DateTime Time { get; set; }
+
+        public AuditEventId EventId { get; set; }
+
+        public AuditEventCategory Category { get; set; }
+
+        public AuditEventSeverity Severity { get; set; }
+
+        public List<string> Descriptions { get; set; }
+
+        public string Reason { get; set; }
+
+        public Guid EventGuid { get; set; }
+
+        public string Source { get; set; }
+    }
+
+    public class SecurityService : ISecurityService
+    {
+        /// <summary>
+        /// The audit trail, oldest first. Lock it to read while jobs run.
+        /// </summary>
+        public List<AuditRecord> AuditTrail { get; } = new List<AuditRecord>();
+
+        /// <summary>
+        /// Policy values by name, e.g. "options ForceSignExperiment"; a missing policy is off.
+        /// </summary>
+        public Dictionary<string, bool> Policies { get; } = new Dictionary<string, bool>();
+
+        public List<string> Reasons { get; } = new List<string> { "Reviewed", "Approved", "Export" };
+
+        public IEnumerable<string> SignatureReasons => Reasons;
+
+        public void AddAuditEvent(AuditEventId eventId, AuditEventCategory category, AuditEventSeverity severity,
+            List<string> descriptions, string reason, Guid eventGuid, string source)
+        {
+            lock (AuditTrail)
+            {
+                AuditTrail.Add(new AuditRecord
+                {
+                    Time = DateTime.Now, EventId = eventId, Category = category, Severity = severity,
+                    Descriptions = descriptions, Reason = reason, EventGuid = eventGuid, Source = source
+                });
+            }
+        }
+
+        public bool GetBooleanPolicyValue(string policyName) => Policies.TryGetValue(policyName, out var value) && value;
+    }
+}
