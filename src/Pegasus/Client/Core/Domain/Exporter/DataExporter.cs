@@ -48,7 +48,8 @@ namespace Pegasus.Client.Core.Domain.Exporter
             Add(formats, manual && GlobalSettings.ExportNed, ".ned", ExperimentFile);
             Add(formats, manual && GlobalSettings.ExportDnaRnaDecon, " Decon.tsv",
                 (e, m) => Table(m, b => b.Results.Where(r => r.Key == "Contaminants" || r.Key == "PureAvrConc")));
-            Add(formats, manual && GlobalSettings.ExportSql, ".sql", Sql);
+            // The LC experiment (instrument data) file holds the experiment as stored, like the experiment file.
+            Add(formats, manual && GlobalSettings.ExportSql, " LC.ned", ExperimentFile);
 
             Task.Run(() =>
             {
@@ -166,22 +167,6 @@ namespace Pegasus.Client.Core.Domain.Exporter
             {
                 text.Append($"{m.Id}\t{m.SampleName}\t{m.MeasurementType}\t{m.AppType}\t{m.AppTypeSearchable}\t{m.DateTime}\t")
                     .Append(Convert.ToBase64String(m.Blob ?? new byte[0])).Append('\n');
-            }
-
-            return text.ToString();
-        }
-
-        private static string Sql(ExperimentDetails experiment, List<MeasurementTO> measurements)
-        {
-            Func<string, string> quote = s => "'" + (s ?? string.Empty).Replace("'", "''") + "'";
-            var text = new StringBuilder();
-            foreach (var m in measurements)
-            {
-                text.Append("INSERT INTO Measurement (Id, ExperimentId, ExperimentName, SampleName, MeasurementType, AppType, AppTypeSearchable, DateTime, Blob) VALUES (")
-                    .Append(string.Join(", ", quote(m.Id.ToString()), quote(experiment.ExperimentId.ToString()), quote(experiment.ExperimentName),
-                        quote(m.SampleName), quote(m.MeasurementType), quote(m.AppType), quote(m.AppTypeSearchable), m.DateTime,
-                        "0x" + BitConverter.ToString(m.Blob ?? new byte[0]).Replace("-", string.Empty)))
-                    .Append(");\n");
             }
 
             return text.ToString();
