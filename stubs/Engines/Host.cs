@@ -47,8 +47,6 @@ namespace Engines
             }
         }
 
-        public static Host Start() => new Host();
-
         public ContainerExtension Container { get; }
 
         public EventAggregator Events { get; }

@@ -1,0 +1,2 @@
+// Tests share global state (GlobalSettings, ConfigurationData, the service locator).
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
