@@ -44,6 +44,7 @@ public class ReportRegistrationTests
     [Theory]
     [InlineData("UVVis", typeof(UvVisReportTemplateViewModel))]
     [InlineData("NucleicAcid", typeof(NucleicAcidReportViewModel))]
+    [InlineData("dsDNA", typeof(NucleicAcidReportViewModel))]
     [InlineData("ProteinA280", typeof(ProteinA280ReportViewModel))]
     [InlineData("ProteinA205", typeof(ProteinA205ReportViewModel))]
     [InlineData("ProteinsAndLabels", typeof(ProteinsAndLabelsReportViewModel))]

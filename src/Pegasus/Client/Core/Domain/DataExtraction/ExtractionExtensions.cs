@@ -54,7 +54,10 @@ namespace Pegasus.Client.Core.Domain.DataExtraction
             data.IsStandard = measurement.MeasurementType == "Standard";
             // The unit is stored as the "ProteinUnit" setting (read so by the reports too).
             if (blob.Settings.TryGetValue("ProteinUnit", out var unit))
+            {
                 data.ConcUnit = (ProteinUnitsEnum)System.Enum.Parse(typeof(ProteinUnitsEnum), unit);
+            }
+
             MeasurementBlob.Fill(data.StandardDataInfo, blob.Settings);
             data.QuantResultList = ToObjects(blob.Results);
             return data;
