@@ -42,25 +42,26 @@ public class ReportRegistrationTests
     }
 
     [Theory]
-    [InlineData("UVVis", typeof(UvVisReportTemplateViewModel))]
-    [InlineData("NucleicAcid", typeof(NucleicAcidReportViewModel))]
-    [InlineData("dsDNA", typeof(NucleicAcidReportViewModel))]
-    [InlineData("ProteinA280", typeof(ProteinA280ReportViewModel))]
-    [InlineData("ProteinA205", typeof(ProteinA205ReportViewModel))]
-    [InlineData("ProteinsAndLabels", typeof(ProteinsAndLabelsReportViewModel))]
-    [InlineData("MicroArray", typeof(MicroArrayReportViewModel))]
-    [InlineData("ProteinBCA", typeof(ColorimetricsReportViewModel))]
-    [InlineData("ProteinBradford", typeof(ColorimetricsReportViewModel))]
-    [InlineData("ProteinLowry", typeof(ColorimetricsReportViewModel))]
-    [InlineData("ProteinPierce660nm", typeof(ColorimetricsReportViewModel))]
-    [InlineData("Customs", typeof(CustomMethodReportViewModel))]
-    [InlineData("CustomMethodWithStandards", typeof(CustomMethodReportViewModel))]
-    [InlineData("Chemometrics", typeof(ChemometricReportViewModel))]
-    [InlineData("DiagnosticsPV", typeof(DiagnosticsPvReportViewModel))]
-    [InlineData("DiagnosticsIntensityCheck", typeof(DiagnosticsIntensityReportViewModel))]
-    [InlineData("DiagnosticsCamera", typeof(DiagnosticsCameraReportViewModel))]
-    public void ApplicationNameSelectsItsReport(string application, Type report)
+    [InlineData("UVVis", "UvVisReportTemplateViewModel")]
+    [InlineData("NucleicAcid", "NucleicAcidReportViewModel")]
+    [InlineData("dsDNA", "NucleicAcidReportViewModel")]
+    [InlineData("ProteinA280", "ProteinA280ReportViewModel")]
+    [InlineData("ProteinA205", "ProteinA205ReportViewModel")]
+    [InlineData("ProteinsAndLabels", "ProteinsAndLabelsReportViewModel")]
+    [InlineData("MicroArray", "MicroArrayReportViewModel")]
+    [InlineData("ProteinBCA", "ColorimetricsReportViewModel")]
+    [InlineData("ProteinBradford", "ColorimetricsReportViewModel")]
+    [InlineData("ProteinLowry", "ColorimetricsReportViewModel")]
+    [InlineData("ProteinPierce660nm", "ColorimetricsReportViewModel")]
+    [InlineData("Customs", "CustomMethodReportViewModel")]
+    [InlineData("CustomMethodWithStandards", "CustomMethodReportViewModel")]
+    [InlineData("Chemometrics", "ChemometricReportViewModel")]
+    [InlineData("DiagnosticsPV", "DiagnosticsPvReportViewModel")]
+    [InlineData("DiagnosticsIntensityCheck", "DiagnosticsIntensityReportViewModel")]
+    [InlineData("DiagnosticsCamera", "DiagnosticsCameraReportViewModel")]
+    public void ApplicationNameSelectsItsReport(string application, string report)
     {
-        Assert.Equal(report, Registered[application]);
+        // By name: an attribute naming the report class would not load without WPF.
+        Assert.Equal(report, Registered[application].Name);
     }
 }
