@@ -28,7 +28,9 @@ namespace Pegasus.Client.Core.CommonUI
             containerRegistry.Register<IReportTemplate, NucleicAcidReportViewModel>("NucleicAcid");
             // Nucleic acid measurements are resolved by their sub-type (AppTypeSearchable), as the report branches on it.
             foreach (var subType in new[] { "dsDNA", "RNA", "oDNA", "oRNA" })
+            {
                 containerRegistry.Register<IReportTemplate, NucleicAcidReportViewModel>(subType);
+            }
             containerRegistry.Register<IReportTemplate, ProteinA280ReportViewModel>("ProteinA280");
             containerRegistry.Register<IReportTemplate, ProteinA205ReportViewModel>("ProteinA205");
             containerRegistry.Register<IReportTemplate, ProteinsAndLabelsReportViewModel>("ProteinsAndLabels");

@@ -13,7 +13,9 @@ namespace Pegasus.Client.Core.CommonUI.Converters
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             if (values == null || values.Length < 2 || !(values[0] is bool isSloping) || !(values[1] is bool isSample) || !isSample)
+            {
                 return string.Empty;
+            }
 
             return isSloping ? "On" : "Off";
         }

@@ -15,9 +15,13 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             parameters.TryGetValue("Title", out string title);
             parameters.TryGetValue("Message", out string message);
             if (!string.IsNullOrEmpty(title))
+            {
                 Title = title;
+            }
             if (!string.IsNullOrEmpty(message))
+            {
                 Message = message;
+            }
         }
     }
 }

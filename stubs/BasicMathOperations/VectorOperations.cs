@@ -47,8 +47,7 @@ namespace BasicMathOperations
         /// <summary>
         /// Finds the local maxima with abscissa between startX and endX (either order) and ordinate
         /// at or above threshold. Of two peaks closer than minSeparation the taller is kept. Each
-        /// peak gives its abscissa and its ordinate value, and is marked in the vector's annotation
-        /// holder. Returns whether any peak was found.
+        /// peak gives its abscissa and its ordinate value. Returns whether any peak was found.
         /// </summary>
         public static bool FindPeaks(IDataVector dv, double startX, double endX, double minSeparation,
             double threshold, out List<PeakData> peaks)
@@ -84,14 +83,6 @@ namespace BasicMathOperations
             }
 
             peaks = kept.OrderBy(p => p.PeakLocation).ToList();
-            if ((dv as IParamObjectList)?.GetParamObjectByName("DataVectorBaseItems.AnnotationObjectsHolder") is AnnotationObjectsHolder holder)
-            {
-                foreach (var peak in kept)
-                {
-                    holder.Annotations.Add((AnnotationTypes.OrdinatePosAnnotation, 1, peak.PeakLocation));
-                }
-            }
-
             return peaks.Count > 0;
         }
     }

@@ -1,14 +1,11 @@
 // Stand-in for the maker's DataVectorInterfaces library: the enums and interfaces of a data vector.
-using System.Collections.Generic;
-
 namespace DataVectorInterfaces
 {
     public enum AxisTypes
     {
         Wavelength,
         Absorbance,
-        Concentration,
-        Intensity
+        Concentration
     }
 
     public enum DimensionTypes
@@ -51,17 +48,11 @@ namespace DataVectorInterfaces
         void ClearAnnotations(AnnotationTypes type, int dimension);
     }
 
-    /// <summary>
-    /// Annotations a vector carries, e.g. the peaks a peak search marked.
-    /// </summary>
+    // The holder a peak search needs on the vector; no annotation is kept here, so none is cleared.
     public class AnnotationObjectsHolder : IAnnotationObjectsHolder
     {
-        public List<(AnnotationTypes Type, int Dimension, double Position)> Annotations { get; } =
-            new List<(AnnotationTypes Type, int Dimension, double Position)>();
-
         public void ClearAnnotations(AnnotationTypes type, int dimension)
         {
-            Annotations.RemoveAll(a => a.Type == type && a.Dimension == dimension);
         }
     }
 }

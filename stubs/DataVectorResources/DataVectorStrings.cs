@@ -15,8 +15,6 @@ namespace DataVectorResources
                     return "Absorbance";
                 case AxisTypes.Concentration:
                     return "Concentration";
-                case AxisTypes.Intensity:
-                    return "Intensity (counts)";
                 default:
                     return axisType.ToString();
             }

@@ -62,9 +62,6 @@ namespace Engines
                     {
                         Id = experiment.Id,
                         Name = experiment.Name,
-                        FirstMeasurementTime = experiment.FirstMeasurementTime,
-                        LastMeasurementTime = experiment.LastMeasurementTime,
-                        MeasurementCount = experiment.MeasurementCount,
                         Tags = new System.Collections.ObjectModel.ObservableCollection<string>(experiment.Tags)
                     };
                     if (_measurements.TryGetValue(experiment.Id, out var list))

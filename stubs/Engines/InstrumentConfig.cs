@@ -8,10 +8,10 @@ namespace Engines
 {
     public class InstrumentConfig : IInstrumentConfigClient
     {
-        public const double RoomTemperature = 25.0;
+        private const double RoomTemperature = 25.0;
 
         // Degrees the heater moves toward its target between two readings.
-        public const double StepPerReading = 4.0;
+        private const double StepPerReading = 4.0;
 
         private readonly IEventAggregator _events;
 

@@ -8,21 +8,11 @@ namespace Engines
 {
     public class AuditRecord
     {
-        public DateTime Time { get; set; }
-
         public AuditEventId EventId { get; set; }
 
         public AuditEventCategory Category { get; set; }
 
-        public AuditEventSeverity Severity { get; set; }
-
-        public List<string> Descriptions { get; set; }
-
         public string Reason { get; set; }
-
-        public Guid EventGuid { get; set; }
-
-        public string Source { get; set; }
     }
 
     public class SecurityService : ISecurityService
@@ -37,20 +27,14 @@ namespace Engines
         /// </summary>
         public Dictionary<string, bool> Policies { get; } = new Dictionary<string, bool>();
 
-        public List<string> Reasons { get; } = new List<string> { "Reviewed", "Approved", "Export" };
-
-        public IEnumerable<string> SignatureReasons => Reasons;
+        public IEnumerable<string> SignatureReasons { get; } = new List<string> { "Reviewed", "Approved", "Export" };
 
         public void AddAuditEvent(AuditEventId eventId, AuditEventCategory category, AuditEventSeverity severity,
             List<string> descriptions, string reason, Guid eventGuid, string source)
         {
             lock (AuditTrail)
             {
-                AuditTrail.Add(new AuditRecord
-                {
-                    Time = DateTime.Now, EventId = eventId, Category = category, Severity = severity,
-                    Descriptions = descriptions, Reason = reason, EventGuid = eventGuid, Source = source
-                });
+                AuditTrail.Add(new AuditRecord { EventId = eventId, Category = category, Reason = reason });
             }
         }
 

@@ -45,9 +45,13 @@ public abstract class DialogTestBase : IDisposable
 
     public virtual void Dispose()
     {
-        if (Directory.Exists(Folder))
+        try
         {
             Directory.Delete(Folder, true);
+        }
+        catch (IOException)
+        {
+            // A background export may still be writing there; it is a temp folder.
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Pegasus.Client.Core.CommonUI.Dialogs;
@@ -55,7 +54,7 @@ public class ExportTests : DialogTestBase
         vm.ExportCommand.Execute();
 
         Assert.Equal(formats, vm.Total);
-        WaitUntil(() => vm.Processed == formats && Directory.GetFiles(vm.SavedPath).Length == formats);
+        WaitUntil(() => vm.Processed == formats && Directory.Exists(vm.SavedPath) && Directory.GetFiles(vm.SavedPath).Length == formats);
     }
 
     [Fact]

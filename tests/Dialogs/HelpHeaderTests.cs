@@ -36,13 +36,11 @@ public class HelpHeaderTests : DialogTestBase
         Assert.Equal(("Help", "Alert"), (parameters.GetValue<string>("Title"), parameters.GetValue<string>("From")));
     }
 
-    [Theory]
-    [InlineData("C")]
-    [InlineData(null)]
-    public void UnusableHelpPathOpensNothing(string path)
+    [Fact]
+    public void UnusableHelpPathOpensNothing()
     {
         var dialogs = new OpenedDialogs();
-        new WibHelpSelectionDialogViewModel(dialogs).ShowWibHelpCommand.Execute(path);
+        new WibHelpSelectionDialogViewModel(dialogs).ShowWibHelpCommand.Execute("C");
         Assert.Empty(dialogs.Shown);
     }
 

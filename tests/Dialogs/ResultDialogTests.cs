@@ -40,6 +40,14 @@ public class ResultDialogTests : DialogTestBase
         Assert.Equal(ButtonResult.Cancel, closed().Result);
     }
 
+    [Fact]
+    public void ImportConfirmationShowsTheMessage()
+    {
+        var vm = Resolve<ImportConfirmationViewModel>();
+        vm.OnDialogOpened(new DialogParameters { { "Msg", "3 experiments imported." } });
+        Assert.Equal((Strings.ImportConfirmation, "3 experiments imported."), (vm.Title, vm.Msg));
+    }
+
     // Close by name reaches only open dialogs: once closed, the lower-arm prompt no longer listens.
     [Fact]
     public void ClosedDialogIgnoresCloseByName()

@@ -1,9 +1,7 @@
 using System.Linq;
 using System;
-using System.Collections.Generic;
 using Pegasus.Client.Core.CommonUI.Dialogs;
 using Pegasus.Client.Core.Resources.Localization;
-using Pegasus.Common.Contracts.BaseDefinitions;
 using Prism.Services.Dialogs;
 using Xunit;
 

@@ -15,7 +15,10 @@ public class ReportRegistrationTests
 
         public void Register<TFrom, TTo>(string name = null) where TTo : TFrom
         {
-            if (typeof(TFrom) == typeof(IReportTemplate)) Reports.Add(name, typeof(TTo));
+            if (typeof(TFrom) == typeof(IReportTemplate))
+            {
+                Reports.Add(name, typeof(TTo));
+            }
         }
 
         public void RegisterInstance<TInterface>(TInterface instance) { }

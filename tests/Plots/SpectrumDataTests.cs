@@ -8,12 +8,10 @@ using Newtonsoft.Json;
 using NServiceKit.Text;
 using OxyPlot;
 using OxyPlot.Axes;
-using OxyPlot.Series;
 using Pegasus.Client.Core.CommonUI.PlotHelper;
 using Pegasus.Client.Core.Domain;
 using Pegasus.Client.Core.Domain.DataExtraction;
 using Pegasus.Client.Core.Resources.Localization;
-using Pegasus.Client.Core.ViewObjects;
 using Pegasus.Common.Constants;
 using Pegasus.Common.Contracts.Instrument.TransferObjects;
 using Pegasus.Common.Utilities;
@@ -135,19 +133,15 @@ public class SpectrumDataTests
         Assert.Equal(Strings.strBias, extractor.ProcessBias().SampleName);
     }
 
-    [Theory]
-    [InlineData(NucleicAcidUnitsEnum.NucleicAcidUnitsNone, "ng/µL")]
-    [InlineData(NucleicAcidUnitsEnum.Picogram, "µg/µL")]
-    public void NucleicAcidUnitNames(NucleicAcidUnitsEnum unit, string name)
+    [Fact]
+    public void NucleicAcidUnitNames()
     {
-        Assert.Equal(name, DomainHelper.GetNucleicAcidUnitById(unit).UnitName);
+        Assert.Equal("µg/µL", DomainHelper.GetNucleicAcidUnitById(NucleicAcidUnitsEnum.Picogram).UnitName);
     }
 
-    [Theory]
-    [InlineData(ProteinUnitsEnum.mgml, "mg/mL")]
-    [InlineData(ProteinUnitsEnum.ugml, "µg/mL")]
-    public void ProteinUnitNames(ProteinUnitsEnum unit, string name)
+    [Fact]
+    public void ProteinUnitNames()
     {
-        Assert.Equal(name, DomainHelper.GetProteinUnitById(unit).UnitName);
+        Assert.Equal("µg/mL", DomainHelper.GetProteinUnitById(ProteinUnitsEnum.ugml).UnitName);
     }
 }

@@ -34,17 +34,11 @@ namespace Prism.Ioc
     /// <summary>
     /// Resolves a (type, name) pair to its registered instance, or to a new instance of the type
     /// registered for it. An unregistered concrete class asked for without a name is built as
-    /// well. Constructors take the one with the most parameters that can all be resolved. The
-    /// container answers IContainerProvider with itself.
+    /// well. Constructors take the one with the most parameters that can all be resolved.
     /// </summary>
     public class ContainerExtension : IContainerRegistry, IContainerProvider
     {
         private readonly Dictionary<(Type, string), Func<object>> _registrations = new Dictionary<(Type, string), Func<object>>();
-
-        public ContainerExtension()
-        {
-            RegisterInstance<IContainerProvider>(this);
-        }
 
         public void Register<TFrom, TTo>(string name = null) where TTo : TFrom => Map(typeof(TFrom), typeof(TTo), name);
 

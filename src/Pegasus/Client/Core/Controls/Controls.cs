@@ -1,6 +1,3 @@
-namespace Pegasus.Client.Core.Controls
-{
-}
 namespace Pegasus.Client.Core.Controls.BlankView
 {
 }
@@ -14,9 +11,6 @@ namespace Pegasus.Client.Core.Controls.Instrument
 {
 }
 namespace Pegasus.Client.Core.Controls.PedestalView
-{
-}
-namespace Pegasus.Client.Core.Controls.ProcessViews
 {
 }
 namespace Pegasus.Client.Core.Controls.ProcessViews.Process

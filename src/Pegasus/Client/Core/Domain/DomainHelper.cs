@@ -8,8 +8,6 @@ namespace Pegasus.Client.Core.Domain
     /// </summary>
     public class UnitInfo
     {
-        public int Id { get; set; }
-
         public string UnitName { get; set; }
     }
 
@@ -33,12 +31,12 @@ namespace Pegasus.Client.Core.Domain
 
         public static UnitInfo GetNucleicAcidUnitById(NucleicAcidUnitsEnum id)
         {
-            return new UnitInfo { Id = (int)id, UnitName = NucleicAcidUnits[id] };
+            return new UnitInfo { UnitName = NucleicAcidUnits[id] };
         }
 
         public static UnitInfo GetProteinUnitById(ProteinUnitsEnum id)
         {
-            return new UnitInfo { Id = (int)id, UnitName = ProteinUnits[id] };
+            return new UnitInfo { UnitName = ProteinUnits[id] };
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Pegasus.Client.Core.Infrastructure
     /// </summary>
     public static class ConfigurationData
     {
-        public static string SettingsFile { get; set; } = Path.Combine(SystemConstants.CommonAppFolder, "ConfigurationData.txt");
+        public static string SettingsFile { get; } = Path.Combine(SystemConstants.CommonAppFolder, "ConfigurationData.txt");
 
         public static string FirmwareVersion { get; set; } = string.Empty;
 

@@ -90,7 +90,11 @@ namespace Pegasus.Client.Core.Domain.DataExtraction
         {
             var vector = _blob.Vector(_prefix + band + "Spectrum");
             if (vector != null)
-                vector.Title = name; // the report's legend names each band by its vector's title
+            {
+                // The report's legend names each band by its vector's title.
+                vector.Title = name;
+            }
+
             return new IntensityCheckSpectralData
             {
                 Id = CurrentMeasurement?.Id ?? Guid.Empty,

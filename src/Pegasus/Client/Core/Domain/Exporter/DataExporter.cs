@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using CommonServiceLocator;
-using DataVectorInterfaces;
+using DataVectorOperations;
 using Pegasus.Client.Core.Domain.DataExtraction;
 using Pegasus.Client.Core.Infrastructure;
 using Pegasus.Client.Core.Messaging;
@@ -120,8 +120,7 @@ namespace Pegasus.Client.Core.Domain.Exporter
                     continue;
                 }
 
-                vector.GetAxisByType(DimensionTypes.ContinuousAbscissa, out var xAxis);
-                vector.GetAxisByType(DimensionTypes.Ordinate, out var yAxis);
+                VectorTools.GetXYPairs(ref vector, out var xAxis, out var yAxis);
                 xAxis.GetData(out var x);
                 yAxis.GetData(out var y);
                 spectra.Add(Tuple.Create(measurement.SampleName, x, y));

@@ -138,7 +138,6 @@ namespace Pegasus.Client.Core.Resources.Localization
         public static string strThirdOrderPolyThruZero => ResourceManager.GetString(nameof(strThirdOrderPolyThruZero));
         public static string strUnparableArg => ResourceManager.GetString(nameof(strUnparableArg));
         public static string SuccessfullySignedExperiment => ResourceManager.GetString(nameof(SuccessfullySignedExperiment));
-        public static string SuccessfullySignedMethod => ResourceManager.GetString(nameof(SuccessfullySignedMethod));
         public static string ToolTipsBlank => ResourceManager.GetString(nameof(ToolTipsBlank));
         public static string ToolTipsMeasure => ResourceManager.GetString(nameof(ToolTipsMeasure));
         public static string UnknownText => ResourceManager.GetString(nameof(UnknownText));

@@ -5,7 +5,7 @@ namespace Pegasus.Common.Contracts.Instrument.TransferObjects
     /// <summary>
     /// One stored measurement. Blob holds its data: UTF-8 text of a string-to-string dictionary
     /// in the TypeSerializer format, with the keys the data extraction reads
-    /// (see Pegasus.Client.Core.Domain.DataExtraction.BlobKeys).
+    /// (see Pegasus.Client.Core.Domain.DataExtraction.MeasurementBlob).
     /// </summary>
     public class MeasurementTO
     {

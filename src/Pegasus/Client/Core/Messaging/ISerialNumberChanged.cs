@@ -7,9 +7,4 @@ namespace Pegasus.Client.Core.Messaging
     {
         bool IsChanged { get; }
     }
-
-    public class SerialNumberChanged : ISerialNumberChanged
-    {
-        public bool IsChanged { get; set; }
-    }
 }

@@ -6,9 +6,4 @@ namespace Pegasus.Client.Core.Messaging
     {
         ConnectionState NewState { get; }
     }
-
-    public class ConnectionStateChanged : IConnectionStateChanged
-    {
-        public ConnectionState NewState { get; set; }
-    }
 }
