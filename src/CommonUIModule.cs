@@ -1,3 +1,5 @@
+using System;
+using System.Windows;
 using Pegasus.Client.Core.CommonUI.Dialogs;
 using Pegasus.Client.Core.CommonUI.Report;
 using Prism.Ioc;
@@ -13,6 +15,11 @@ namespace Pegasus.Client.Core.CommonUI
     {
         public void OnInitialized(IContainerProvider containerProvider)
         {
+            // The report tables and plots look their styles and colours up in the application's resources.
+            Application.Current?.Resources.MergedDictionaries.Add(new ResourceDictionary
+            {
+                Source = new Uri("pack://application:,,,/Pegasus.Client.Core.CommonUI;component/Themes/CommonUIResources.xaml")
+            });
         }
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
@@ -59,6 +66,7 @@ namespace Pegasus.Client.Core.CommonUI
             containerRegistry.RegisterDialog<CuvetteSettingsDialog, CuvetteSettingsDialogViewModel>("CuvetteSettingsDialog");
             containerRegistry.RegisterDialog<CustomFactorSetupDialog, CustomFactorSetupDialogViewModel>("CustomFactorSetupDialog");
             containerRegistry.RegisterDialog<SignatureOverviewDialog, SignatureOverviewDialogViewModel>("SignatureOverviewDialog");
+            containerRegistry.RegisterDialog<EndExperimentDialog, EndExperimentDialogViewModel>("EndExperimentDialog");
             containerRegistry.RegisterDialog<EndExperimentWithSignDialog, EndExperimentWithSignViewModel>("EndExperimentWithSignDialog");
             containerRegistry.RegisterDialog<EndExperimentWithPrintExportDialog, EndExperimentWithPrintExportViewModel>("EndExperimentWithPrintExportDialog");
             containerRegistry.RegisterDialog<ManageTagsDialog, ManageTagsDialogViewModel>("ManageTagsDialog");

@@ -221,6 +221,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             CurentCuvetteSettings = new CuvetteSettings()
             {
                 HeaterOn = ConfigurationData.HeatTo37,
+                HeaterTargetTemp = ConfigurationData.HeatTo37 ? 37 : 0,
                 CuvetteActive = ConfigurationData.UseCuvette,
                 StirrerSpeed = (int)ConfigurationData.StirSpeed
             };

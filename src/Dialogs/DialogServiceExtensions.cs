@@ -152,8 +152,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
         /// <param name="dialogService"></param>
         public static void ShowCleanAndBlankDialogAsync(this IDialogService dialogService, Action<IDialogResult> callback)
         {
-            // The callback is never used; the overlay reports nothing back through it.
-            ShowPopupLayer(new CleanAndBlankDialogViewModel());
+            ShowPopupLayer(new CleanAndBlankDialogViewModel { Callback = callback });
         }
 
         public static void ShowBlankingDialogAsync(this IDialogService dialogService)

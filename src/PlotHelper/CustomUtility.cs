@@ -817,8 +817,10 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 errorMessage = Resources.Localization.Strings.IDS_InvalidCharInEquation;
                 for (int i = 0; i < length; ++i)
                 {
-                    if ((tmpEq[i] >= 'A' && tmpEq[i] <= 'Z')
+                    // With parameters allowed, 'k' and 'w' are left to the parameter branch below.
+                    if (((tmpEq[i] >= 'A' && tmpEq[i] <= 'Z')
                         || (tmpEq[i] >= 'a' && tmpEq[i] <= 'z'))
+                        && !(AllowParameterizedValues && ((tmpEq[i] == 'k') || (tmpEq[i] == 'w'))))
                     {
                         function = null;
                         numOfLettersForFunction = 0;

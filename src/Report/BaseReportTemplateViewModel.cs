@@ -85,7 +85,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
             // measurement's experiment name whatever the outcome of the print.
             ApplicationCommands.Print.Execute(null, element);
 
-            var reasonForPrint = string.Format("Print Experiment: " + FirstDatum.ExperimentName + ".");
+            var reasonForPrint = "Print Experiment: " + FirstDatum.ExperimentName + ".";
             var audit = new List<string>
             {
                 reasonForPrint,
@@ -93,7 +93,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 "Print Experiment:" + FirstDatum.ExperimentName + "."
             };
 
-            var description = string.Format("Print Experiment:" + FirstDatum.ExperimentName + ".");
+            var description = "Print Experiment:" + FirstDatum.ExperimentName + ".";
             GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.PrintingReport, AuditEventCategory.UserAction, AuditEventSeverity.Information, audit, description, Guid.NewGuid(), "Print");
         }
 

@@ -22,6 +22,7 @@ namespace Engines
             SignatureEngine = new SignatureEngine(Events);
             Instrument = new InstrumentConfig(Events);
             Security = new SecurityService();
+            FolderBrowser = new FolderBrowserDialogService();
             var dialogService = new DialogService(Container);
 
             Container.RegisterInstance<IEventAggregator>(Events);
@@ -32,6 +33,7 @@ namespace Engines
             Container.RegisterInstance<IInstrumentConfigClient>(Instrument);
             Container.RegisterInstance<ISecurityService>(Security);
             Container.RegisterInstance<IDispatcherService>(new DispatcherService());
+            Container.RegisterInstance<IFolderBrowserDialogService>(FolderBrowser);
             GlobalSettings.SecurityService = Security;
             var locator = new ServiceLocatorAdapter(Container);
             ServiceLocator.SetLocatorProvider(() => locator);
@@ -58,5 +60,7 @@ namespace Engines
         public InstrumentConfig Instrument { get; }
 
         public SecurityService Security { get; }
+
+        public FolderBrowserDialogService FolderBrowser { get; }
     }
 }

@@ -62,6 +62,7 @@ public class CuvetteSettingsTests : DialogTestBase
         vm.OnDialogClosed();
     }
 
+    // Reopened with the heater on, the stored settings (target 37) are sent again.
     [Fact]
     public void TurningTheCuvetteOffStopsStirringAndHeating()
     {
@@ -69,6 +70,7 @@ public class CuvetteSettingsTests : DialogTestBase
         ConfigurationData.StirSpeed = StirSpeedEnum.Speed5;
         var vm = Open();
         Assert.Equal((true, StirSpeedEnum.Speed5), (vm.IsHeaterOn, vm.SelectedStirSpeed.Value));
+        Assert.Equal((true, 37, 5), (H.Instrument.Settings.HeaterOn, H.Instrument.Settings.HeaterTargetTemp, H.Instrument.Settings.StirrerSpeed));
 
         vm.IsCuvetteActive = false;
 

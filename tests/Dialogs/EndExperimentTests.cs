@@ -94,7 +94,7 @@ public class EndExperimentTests : DialogTestBase
         Assert.Equal(AuditEventCategory.EsigAttempt, Audits(AuditEventId.Experiment).Last().Category);
     }
 
-    // A name the data engine refuses is not stored and not audited as saved.
+    // A name the data engine refuses is not stored and not audited as saved; the export is named by the id.
     [Fact]
     public void RefusedNameIsNotAuditedAsSaved()
     {
@@ -107,6 +107,8 @@ public class EndExperimentTests : DialogTestBase
         WaitUntil(() => closed() != null);
         Assert.False(H.DataEngine.Experiments.ContainsKey(_id));
         Assert.Empty(Audits(AuditEventId.Experiment));
+        WaitUntil(() => AutoExported().Length == 2);
+        Assert.Equal(new[] { _id + " Data.tsv", _id + " Spectra.tsv" }, AutoExported());
     }
 
     // The older end-of-experiment dialog: only OK saves; every close starts the auto-export.

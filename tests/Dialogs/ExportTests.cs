@@ -13,9 +13,10 @@ public class ExportTests : DialogTestBase
 {
     private ExportDataDialogViewModel Open(params ExperimentDetails[] experiments)
     {
-        var vm = new ExportDataDialogViewModel(H.DataEngine, null, H.Events, Resolve<DialogService>(), H.SignatureEngine);
+        var vm = Resolve<ExportDataDialogViewModel>();
         vm.OnDialogOpened(new DialogParameters { { "ExperimentDetails", experiments.ToList() } });
-        vm.SavedPath = Path.Combine(Folder, "export");
+        H.FolderBrowser.SelectedFolder = Path.Combine(Folder, "export");
+        vm.SaveAsCommand.Execute();
         vm.ExportTblTsv = vm.ExportIndividualTsv = vm.ExportTsv = vm.ExportResTsv = vm.ExportNED = vm.ExportDnaRnaDecon = vm.ExportSql = false;
         return vm;
     }

@@ -69,7 +69,8 @@ public class OverlayTests : DialogTestBase
         Assert.False(vm.IsVisible);
     }
 
-    // One overlay at a time: a new one closes the one shown; ClosePopupLayer closes the current one.
+    // One overlay at a time: a new one closes the one shown; ClosePopupLayer closes the current one
+    // and the clean-and-blank prompt hands its close to the caller's callback.
     [Fact]
     public void NewOverlayReplacesTheCurrentOneAndClosePopupLayerClosesIt()
     {
@@ -77,11 +78,14 @@ public class OverlayTests : DialogTestBase
         dialogs.ShowBlankingDialogAsync();
         Assert.Empty(_closes);
 
-        dialogs.ShowMeasuringDialogAsync();
+        IDialogResult called = null;
+        dialogs.ShowCleanAndBlankDialogAsync(r => called = r);
         Assert.Equal(new[] { "false" }, _closes);
 
         dialogs.ClosePopupLayer();
         Assert.Equal(new[] { "false", "false" }, _closes);
+        WaitUntil(() => called != null);
+        Assert.Equal(ButtonResult.OK, called.Result);
     }
 
     // "Don't show again" on the clean-and-sample prompt: the next prompt does not replace the overlay shown.

@@ -83,6 +83,18 @@ public class QuantitationEquationTests
         Assert.Equal(Strings.IDS_InvalidArgInC, Check("C(HSA)", false, checker));
     }
 
+    // Parameters on: constants k and wavelengths w pass; off, the same equations are refused.
+    [Theory]
+    [InlineData("k1*A(260)")]
+    [InlineData("k1*A(w1)")]
+    [InlineData("k*A(w2)+k2")]
+    [InlineData("Area(w1, w2)*k3")]
+    public void ParameterizedEquationIsAcceptedOnlyWhenAllowed(string equation)
+    {
+        Assert.Equal("", Check(equation, true, new CustomUtility.QuantEquationValidityChecker { AllowParameterizedValues = true }));
+        Check(equation, false);
+    }
+
     [Theory]
     [InlineData("k12+A(260)", "IDS_InvalidConstantParam")]
     [InlineData("kx+A(260)", "IDS_InvalidConstantParam")]

@@ -59,7 +59,7 @@ namespace Pegasus.Client.Core.Domain.Exporter
                     foreach (var experiment in Experiments ?? new List<ExperimentDetails>())
                     {
                         var measurements = dataEngine.GetMeasurements(experiment.ExperimentId);
-                        var name = FilePathSanitizer.RemoveIllegalCharFromFileName(experiment.ExperimentName ?? experiment.ExperimentId.ToString());
+                        var name = FilePathSanitizer.RemoveIllegalCharFromFileName(string.IsNullOrWhiteSpace(experiment.ExperimentName) ? experiment.ExperimentId.ToString() : experiment.ExperimentName);
                         foreach (var format in formats)
                         {
                             File.WriteAllText(Path.Combine(LocalPath, name + format.Item1), format.Item2(experiment, measurements), Encoding.UTF8);
