@@ -103,7 +103,7 @@ namespace Pegasus.Client.Core.CommonUI
             if (e.OriginalSource is TextBox tb)
             {
                 if (double.TryParse(tb.Text, System.Globalization.NumberStyles.Any,
-                        System.Globalization.CultureInfo.CurrentUICulture, out var value))
+                        System.Globalization.CultureInfo.CurrentCulture, out var value))
                 {
                     if (tb.Name.Contains("Min"))
                     {
@@ -159,7 +159,7 @@ namespace Pegasus.Client.Core.CommonUI
             if (e.OriginalSource is TextBox tb)
             {
                 if (double.TryParse(tb.Text, System.Globalization.NumberStyles.Any,
-                    System.Globalization.CultureInfo.CurrentUICulture, out var value))
+                    System.Globalization.CultureInfo.CurrentCulture, out var value))
                 {
                     if (tb.Name.Contains("Min"))
                     {
@@ -189,14 +189,15 @@ namespace Pegasus.Client.Core.CommonUI
         }
 
         /// <summary>
-        /// This validates the text as it would read after the input replaces any selection. For
-        /// example, with "1.5" and the "5" selected, typing "." yields "1..", which is rejected.
+        /// This validates the text as it would read after the input replaces any selection, with the
+        /// current culture's decimal separator. For example, with "1.5" and the "5" selected,
+        /// typing "." yields "1..", which is rejected.
         /// The pattern also accepts "" and a lone "-", so Tb_TextChanged must still cope with text
         /// that does not parse.
         /// </summary>
         private void Tb_OnPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            var regex = new Regex("^[-]?[0-9]*[.]{0,1}[0-9]*$");
+            var regex = new Regex("^[-]?[0-9]*(" + Regex.Escape(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator) + ")?[0-9]*$");
 
             if ((sender as TextBox).SelectedText.Length > 0)
             {

@@ -44,7 +44,8 @@ namespace Pegasus.Client.Core.CommonUI
 
 
         /// <summary>
-        /// The rules are: a digit, a "." only while none is present, and a "-" only at caret 0
+        /// The rules are: a digit, the current culture's decimal separator only while none is
+        /// present, and a "-" only at caret 0
         /// while none is present. Only the last character of the input is checked for being a
         /// digit.
         /// </summary>
@@ -52,7 +53,8 @@ namespace Pegasus.Client.Core.CommonUI
         {
             bool begingWithPeriod = false;
             TextBox textBox = (TextBox)sender;
-            if (e.Text == "." && !textBox.Text.Contains("."))
+            var separator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            if (e.Text == separator && !textBox.Text.Contains(separator))
             {
                 begingWithPeriod = true;
             }
@@ -63,7 +65,7 @@ namespace Pegasus.Client.Core.CommonUI
                 begingWithMinus = true;
             }
 
-            // Only allow user to enter numbers,  one "." and a "-" sign at the beginning
+            // Only allow user to enter numbers,  one decimal separator and a "-" sign at the beginning
             if (!(Char.IsDigit(e.Text, e.Text.Length - 1) || begingWithPeriod || begingWithMinus))
             {
                 e.Handled = true;

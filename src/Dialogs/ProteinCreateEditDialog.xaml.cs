@@ -161,11 +161,11 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 			{
 				if (ProteinType.IsMolar)
 				{
-					// Epsilon1000 uses the current culture and falls back to 0 on bad text, while
-					// MWkda and ExtCoeff use the invariant culture and throw on bad text.
+					// All three are read in the current culture they are shown in; Epsilon1000 falls back
+					// to 0 on bad text, while MWkda and ExtCoeff throw on bad text.
 					double.TryParse(Epsilon1000, out double intEpsilon1000);
 					ProteinType.Epsilon1000 = intEpsilon1000;
-					ProteinType.MWkda = double.Parse(MWkda, System.Globalization.CultureInfo.InvariantCulture);
+					ProteinType.MWkda = double.Parse(MWkda);
 					// Clears the fields of the other unit so only one set of values is stored.
 					ProteinType.ExtCoeff = null;
 				}
@@ -173,7 +173,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 				{
 					ProteinType.Epsilon1000 = null;
 					ProteinType.MWkda = null;
-					ProteinType.ExtCoeff = double.Parse(ExtCoeff, System.Globalization.CultureInfo.InvariantCulture);
+					ProteinType.ExtCoeff = double.Parse(ExtCoeff);
 				}
 
 				result = new DialogResult(ButtonResult.OK);

@@ -1,6 +1,11 @@
 // Stand-in for OxyPlot.Wpf (PlotView control): holds its PlotModel and attaches to it as its IPlotView; draws nothing.
+// It lays the model out at the control's size through a render context that measures and draws nothing (so the
+// axes get their screen transforms), and hands the control's mouse and key input to its controller.
+using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://oxyplot.org/wpf", "OxyPlot.Wpf")]
@@ -39,6 +44,86 @@ namespace OxyPlot.Wpf
                 {
                     model.Update(updateData);
                 }
+
+                Render();
+            }
+        }
+
+        protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
+        {
+            base.OnRenderSizeChanged(sizeInfo);
+            Render();
+        }
+
+        protected override void OnMouseDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseDown(e);
+            if (e.Handled)
+            {
+                return;
+            }
+
+            Focus();
+            CaptureMouse();
+            e.Handled = ActualController.HandleMouseDown(this, new OxyMouseDownEventArgs
+            {
+                ChangedButton = (OxyMouseButton)Enum.Parse(typeof(OxyMouseButton), e.ChangedButton.ToString()),
+                ClickCount = e.ClickCount,
+                Position = Position(e),
+                ModifierKeys = Modifiers()
+            });
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (!e.Handled)
+            {
+                e.Handled = ActualController.HandleMouseMove(this, new OxyMouseEventArgs { Position = Position(e), ModifierKeys = Modifiers() });
+            }
+        }
+
+        protected override void OnMouseUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (!e.Handled)
+            {
+                ReleaseMouseCapture();
+                e.Handled = ActualController.HandleMouseUp(this, new OxyMouseEventArgs { Position = Position(e), ModifierKeys = Modifiers() });
+            }
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (!e.Handled)
+            {
+                e.Handled = ActualController.HandleKeyDown(this, new OxyKeyEventArgs
+                {
+                    Key = Enum.TryParse(e.Key.ToString(), out OxyKey key) ? key : OxyKey.Unknown,
+                    ModifierKeys = Modifiers()
+                });
+            }
+        }
+
+        private static OxyModifierKeys Modifiers() => (OxyModifierKeys)Enum.Parse(typeof(OxyModifierKeys), Keyboard.Modifiers.ToString());
+
+        private ScreenPoint Position(MouseEventArgs e)
+        {
+            var point = e.GetPosition(this);
+            return new ScreenPoint(point.X, point.Y);
+        }
+
+        // Lays the model out at the control's size, as a render pass does; nothing is drawn.
+        private void Render()
+        {
+            IPlotModel model = ActualModel;
+            if (model != null && ActualWidth > 0 && ActualHeight > 0)
+            {
+                lock (ActualModel.SyncRoot)
+                {
+                    model.Render(new NothingRenderContext(), ActualWidth, ActualHeight);
+                }
             }
         }
 
@@ -72,6 +157,24 @@ namespace OxyPlot.Wpf
             oldModel?.AttachPlotView(null);
             newModel?.AttachPlotView(this);
             InvalidatePlot();
+        }
+
+        private sealed class NothingRenderContext : RenderContextBase
+        {
+            public override void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness, double[] dashArray, LineJoin lineJoin, bool aliased)
+            {
+            }
+
+            public override void DrawPolygon(IList<ScreenPoint> points, OxyColor fill, OxyColor stroke, double thickness, double[] dashArray, LineJoin lineJoin, bool aliased)
+            {
+            }
+
+            public override void DrawText(ScreenPoint p, string text, OxyColor fill, string fontFamily, double fontSize, double fontWeight, double rotation,
+                OxyPlot.HorizontalAlignment halign, OxyPlot.VerticalAlignment valign, OxySize? maxSize)
+            {
+            }
+
+            public override OxySize MeasureText(string text, string fontFamily, double fontSize, double fontWeight) => OxySize.Empty;
         }
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using Pegasus.Client.Core.CommonUI.Dialogs;
 using Pegasus.Client.Core.Infrastructure.Events;
 using Pegasus.Client.Core.Resources.Localization;
@@ -127,18 +129,20 @@ public class ResultDialogTests : DialogTestBase
     }
 
     // Molar proteins keep ε and MW, mass proteins keep the extinction coefficient; the other set is cleared.
+    // The values are shown and read back in the current culture (here with a decimal comma).
     [Theory]
     [InlineData(true, 43.82, 66.4, null)]
     [InlineData(false, null, null, 6.67)]
     public void ProteinEditReturnsOkWithTheValuesOfItsKind(bool molar, double? epsilon, double? mw, double? ext)
     {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
         var protein = new ProteinType { Name = "BSA", IsMolar = molar, Epsilon1000 = 1, MWkda = 2, ExtCoeff = 3 };
         var vm = Resolve<ProteinCreateEditDialogViewModel>();
         var closed = Closed(vm);
         vm.OnDialogOpened(new DialogParameters { { "ProteinType", protein }, { "Operate", "Edit" }, { "Names", new List<string> { "IgG" } } });
-        Assert.Equal((Strings.strEditProtein, false, "1.00", "IgG"), (vm.Title, vm.IsCreating, vm.Epsilon1000, vm.Names));
+        Assert.Equal((Strings.strEditProtein, false, "1,00", "IgG"), (vm.Title, vm.IsCreating, vm.Epsilon1000, vm.Names));
 
-        (vm.Epsilon1000, vm.MWkda, vm.ExtCoeff) = ("43.82", "66.4", "6.67");
+        (vm.Epsilon1000, vm.MWkda, vm.ExtCoeff) = ("43,82", "66,4", "6,67");
         vm.CloseDialogCommand.Execute("done");
 
         Assert.Equal(ButtonResult.OK, closed().Result);
