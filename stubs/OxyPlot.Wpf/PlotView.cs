@@ -58,20 +58,18 @@ namespace OxyPlot.Wpf
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
             base.OnMouseDown(e);
-            if (e.Handled)
+            if (!e.Handled)
             {
-                return;
+                Focus();
+                CaptureMouse();
+                e.Handled = ActualController.HandleMouseDown(this, new OxyMouseDownEventArgs
+                {
+                    ChangedButton = (OxyMouseButton)Enum.Parse(typeof(OxyMouseButton), e.ChangedButton.ToString()),
+                    ClickCount = e.ClickCount,
+                    Position = Position(e),
+                    ModifierKeys = Modifiers()
+                });
             }
-
-            Focus();
-            CaptureMouse();
-            e.Handled = ActualController.HandleMouseDown(this, new OxyMouseDownEventArgs
-            {
-                ChangedButton = (OxyMouseButton)Enum.Parse(typeof(OxyMouseButton), e.ChangedButton.ToString()),
-                ClickCount = e.ClickCount,
-                Position = Position(e),
-                ModifierKeys = Modifiers()
-            });
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
