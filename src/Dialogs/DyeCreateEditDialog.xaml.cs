@@ -16,7 +16,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 
         private void Input_OnPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            Regex regex = new Regex(@"^0{0,1}$|^0[.][0-9]*$|^[1-9][0-9]*[.]{0,1}[0-9]*$");
+            string separator = Regex.Escape(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+            Regex regex = new Regex(@"^0{0,1}$|^0[" + separator + @"][0-9]*$|^[1-9][0-9]*[" + separator + @"]{0,1}[0-9]*$");
             e.Handled = !regex.IsMatch((sender as TextBox).Text.Insert((sender as TextBox).SelectionStart, e.Text));
         }
         private void InputInt_OnPreviewTextInput(object sender, TextCompositionEventArgs e)

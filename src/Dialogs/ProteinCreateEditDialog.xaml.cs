@@ -27,9 +27,10 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 		//input filtering
 		private void Input_OnPreviewTextInput(object sender, TextCompositionEventArgs e)
 		{
-			// Accepts an empty string, digits with at most one dot, or a leading dot; "1.5" and
-			// ".5" pass, "1.2.3" and "-1" do not.
-			Regex regex = new Regex("^[.][0-9]+$|^[0-9]*[.]{0,1}[0-9]*$");
+			// Accepts an empty string, digits with at most one decimal separator of the current
+			// culture, or a leading separator; under en-US "1.5" and ".5" pass, "1.2.3" and "-1" do not.
+			string separator = Regex.Escape(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+			Regex regex = new Regex("^[" + separator + "][0-9]+$|^[0-9]*[" + separator + "]{0,1}[0-9]*$");
 			// Tests the text as it would be after insertion at the caret, so a keystroke that
 			// would break the pattern is swallowed by setting Handled.
 			e.Handled = !regex.IsMatch((sender as TextBox).Text.Insert((sender as TextBox).SelectionStart, e.Text));
