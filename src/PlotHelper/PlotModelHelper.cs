@@ -62,7 +62,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 Console.WriteLine(ex.Message);
             }
 
-            for (var i = 0; i < xp.Length; i++)
+            for (var i = 0; i < xp.Length && i < yp.Length; i++)
             {
                 var point = new DataPoint(xp[i], yp[i]);
                 line.Points.Add(point);

@@ -119,11 +119,11 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
             // series.
             UseSmooth = false;
 
-            var minWavelength = _tempBaseSeries.Points.Min((x) => x.X);
-            var maxWavelength = _tempBaseSeries.Points.Max((x) => x.X);
+            var minWavelength = _tempBaseSeries.Points.Select((x) => x.X).DefaultIfEmpty().Min();
+            var maxWavelength = _tempBaseSeries.Points.Select((x) => x.X).DefaultIfEmpty().Max();
 
-            var minAbs = _tempBaseSeries.Points.Min((x) => x.Y);
-            var maxAbs = _tempBaseSeries.Points.Max((x) => x.Y);
+            var minAbs = _tempBaseSeries.Points.Select((x) => x.Y).DefaultIfEmpty().Min();
+            var maxAbs = _tempBaseSeries.Points.Select((x) => x.Y).DefaultIfEmpty().Max();
 
             // The axes get their actual range from this update. The mouse and crosshair logic read
             // ActualMinimum and ActualMaximum from them.
@@ -177,8 +177,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
                 Console.WriteLine(exception.Message);
             }
 
-            // Assumes yData has at least as many entries as xData.
-            for (int i = 0; i < xData.Length; i++)
+            // Points are paired by index up to the shorter of the two arrays.
+            for (int i = 0; i < xData.Length && i < yData.Length; i++)
             {
                 var p = new DataPoint(xData[i], yData[i]);
                 series.Points.Add(p);

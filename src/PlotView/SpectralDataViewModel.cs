@@ -270,6 +270,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
             {
                 PopulateSeriesWithSelectedRows(selectedSpectralDataRows);
             }
+            // Re-queried once the lookup and BlankSelected describe the new series.
+            OpenPeakFindCommand.RaiseCanExecuteChanged();
 
             // Colours are assigned after all series are added, once SeriesColors has been cleared.
             foreach (var series in ViewModel.Series)
@@ -293,6 +295,10 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
         public void ResetAll()
         {
             ViewModel.Series.Clear();
+            _seriesLookup.Clear();
+            OpenPeakFindCommand.RaiseCanExecuteChanged();
+            SeriesColors.Clear();
+            SeriesHoverColors.Clear();
             ViewModel.ResetAllAxes();
             ViewModel.Annotations.Clear();
             ViewModel.InvalidatePlot(true);

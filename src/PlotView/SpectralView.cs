@@ -87,7 +87,6 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
             get { return _selectedSpectralRowIds; }
             set
             {
-                _selectedSpectralRowIds = value;
                 SetProperty(ref _selectedSpectralRowIds, value);
 
                 IsSeriesSelected = SelectedSeries != null || SelectedSpectralRowIds.Count == 1;
@@ -491,8 +490,12 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
                 {
                     if (value)
                     {
-                        ViewModel.Annotations.Add(_crossHairH);
-                        ViewModel.Annotations.Add(_crossHairV);
+                        // As in SelectedSeries: not after an absorbance vector, and not twice.
+                        if (!BlankSelected && !ViewModel.Annotations.Contains(_crossHairH))
+                        {
+                            ViewModel.Annotations.Add(_crossHairH);
+                            ViewModel.Annotations.Add(_crossHairV);
+                        }
                     }
                     else
                     {
@@ -642,7 +645,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
         }
 
         /// <summary>
-        /// Points are paired by index, and the X array sets the count. An absorbance Y unit sets
+        /// Points are paired by index, and the shorter array sets the count. An absorbance Y unit sets
         /// the 10 mm absorbance title and BlankSelected. Any other unit clears the Y title.
         /// </summary>
         protected LineSeries GetLineSeriesFromDv(IDataVector dv)
@@ -694,7 +697,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
                 Console.WriteLine(ex.Message);
             }
 
-            for (int i = 0; i < x.Length; i++)
+            for (int i = 0; i < x.Length && i < y.Length; i++)
             {
                 var dp = new DataPoint
                     (x[i], y[i]);

@@ -43,6 +43,18 @@ public class SpectrumDataTests
         Assert.Equal("Wavelength (nm)", horizontal.Title);
     }
 
+    [Fact]
+    public void SpectrumWithMissingOrShortOrdinateGivesPairedPointsOnly()
+    {
+        var noY = Spectrum();
+        noY.YAxis = null;
+        var shortY = Spectrum();
+        shortY.YAxis.Data = new[] { 0.9, 1.0 };
+
+        Assert.Empty(PlotModelHelper.GetLineSeriesFromDataVector(OxyColors.Red, noY, new LinearAxis(), new LinearAxis()).Points);
+        Assert.Equal(2, PlotModelHelper.GetLineSeriesFromDataVector(OxyColors.Red, shortY, new LinearAxis(), new LinearAxis()).Points.Count);
+    }
+
     // A stored measurement as the nucleic acid report reads it: identity, sample flag, spectrum, settings and results.
     [Fact]
     public void MeasurementBlobBecomesSpectralData()
