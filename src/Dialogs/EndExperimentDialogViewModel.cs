@@ -76,6 +76,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             _eventAggregator.GetEvent<PubSubEvent<IExperimentNameTagsUpdateEvent>>().Subscribe(HandleExperimentNameTagsUpdateEvent);
             _dataEngineClient.UpdateExperimentNameAndTags(Experiment);
             _updatedEvent.WaitOne(3000);
+            _eventAggregator.GetEvent<PubSubEvent<IExperimentNameTagsUpdateEvent>>().Unsubscribe(HandleExperimentNameTagsUpdateEvent);
             if (!_updateSucceed)
             {
                 MessageBoxWPF.Show(Resources.Localization.Strings.ExperimentNameOrTagsUpdateFailed);
@@ -176,6 +177,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex);
+                    MessageBoxWPF.Show(ex.Message);
                 }
             }
         }
@@ -268,9 +270,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             _dialogService.ShowSignDialog(p, new Action<IDialogResult>(SignDialogCallback));
         }
         /// <summary>
-        /// The reason defaults to the export text, but TryGetValue overwrites it, with null if
-        /// "ReasonString" is absent. A result that is neither verified nor Cancel writes no audit
-        /// entry.
+        /// The reason defaults to the export text when "ReasonString" is absent. A result that is
+        /// neither verified nor Cancel writes no audit entry.
         /// </summary>
         private void SignDialogCallback(IDialogResult result)
         {
@@ -280,7 +281,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 string reason = string.Format("Export - the record has been exported");
                 string username = string.Empty;
 
-                result.Parameters.TryGetValue<string>("ReasonString", out reason);
+                reason = result.Parameters.TryGetValue<string>("ReasonString", out var reasonString) ? reasonString : reason;
                 result.Parameters.TryGetValue<string>("Username", out username);
                 SignData(Experiment.Id, username, reason);
             }
@@ -294,7 +295,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                       description,
                       "", ""
                     };
-                GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.NormalExperimentNameDataChange, AuditEventCategory.ESignature, AuditEventSeverity.Low, auditDescriptions, "", Guid.NewGuid(), "Signature");
+                GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.ExportRecordSigningFailed, AuditEventCategory.ESignature, AuditEventSeverity.Low, auditDescriptions, "", Guid.NewGuid(), "Signature");
             }
         }
 
@@ -358,7 +359,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 
         /// <summary>
         /// Exports measurement and spectrum data for this experiment to the configured auto-export
-        /// folder. IsAutoExport is set before the export starts.
+        /// folder. IsAutoExport is set before the export starts and reset when it ends.
         /// </summary>
         private void AutoExportData()
         {
@@ -382,7 +383,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 
             GlobalSettings.IsAutoExport = true;
 
-            de.Export(() => { });
+            de.Export(() => { GlobalSettings.IsAutoExport = false; });
         }
 
         public bool CanCloseDialog() { return true; }

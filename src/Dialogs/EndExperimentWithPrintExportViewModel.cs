@@ -130,6 +130,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
+                    MessageBoxWPF.Show(e.Message);
                 }
             }
         }

@@ -69,6 +69,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
         /// </summary>
         private void Save()
         {
+            _eventAggregator.GetEvent<PubSubEvent<IExperimentNameTagsUpdateEvent>>().Unsubscribe(HandleExperimentNameTagsUpdateEvent);
             _eventAggregator.GetEvent<PubSubEvent<IExperimentNameTagsUpdateEvent>>().Subscribe(HandleExperimentNameTagsUpdateEvent);
             _dataEngineClient.UpdateExperimentNameAndTags(Experiment);
         }
@@ -121,10 +122,11 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 ExportMeasurementData = true,
                 ExportSpectrumData = true,
             };
-            // The flag is set before exporting begins.
+            // The flag is set before exporting begins and reset when it ends.
             GlobalSettings.IsAutoExport = true;
             dataExporter.Export(() =>
             {
+                GlobalSettings.IsAutoExport = false;
             });
         }
         public bool ShowAddTag

@@ -444,9 +444,11 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             Processed = 0;
             IsVisiable = true;
 
-            if (!GlobalSettings.HasNoSecurity && GlobalSettings.SecurityService.GetBooleanPolicyValue("options ForceSignExporting"))
+            if (!GlobalSettings.HasNoSecurity && GlobalSettings.SecurityService.GetBooleanPolicyValue("options ForceSignExporting") && !ShowSignDialogAndReturn())
             {
-                ShowSignDialogAndReturn();
+                IsExporting = false;
+                IsVisiable = false;
+                return;
             }
 
             var dataExporter = new DataExporter {Experiments = ExperimentDetails, LocalPath = SavedPath, ExportMeasurementData = GlobalSettings.ExportTblTsv, ExportSpectrumData = GlobalSettings.ExportTsv};
@@ -484,25 +486,27 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                                            descriptions, reason, Guid.NewGuid(), "Export");
         }
 
-        private void ShowSignDialogAndReturn()
+        private bool ShowSignDialogAndReturn()
         {
 
             var parameters = new DialogParameters { { "Reason", "Export" } };
 
-            _dialogService.ShowSignDialog(parameters, SignDialogCallback);
+            var signed = false;
+            _dialogService.ShowSignDialog(parameters, result => signed = SignDialogCallback(result));
+            return signed;
         }
 
-        private void SignDialogCallback(IDialogResult result)
+        private bool SignDialogCallback(IDialogResult result)
         {
             bool verifyResult = false;
             if (result.Parameters.TryGetValue("VerifyResult", out verifyResult) && verifyResult)
             {
                 string reason = "Export - the record has been exported";
                 string username = string.Empty;
-                result.Parameters.TryGetValue<string>("ReasonString", out reason);
+                reason = result.Parameters.TryGetValue<string>("ReasonString", out var reasonString) ? reasonString : reason;
                 result.Parameters.TryGetValue<string>("Username", out username);
                 SignData(ExperimentDetails[0].ExperimentId, username, reason);
-                return;
+                return true;
             }
 
             if (result.Result == ButtonResult.Cancel)
@@ -514,6 +518,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.ExportData, AuditEventCategory.TransactionFailed, AuditEventSeverity.Informational,
                                 descriptions, "", Guid.NewGuid(), "Signature");
             }
+            return false;
         }
 
 
@@ -537,7 +542,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                     var description = string.Format("Experiment export " + ExperimentDetails[0].ExperimentName + " was signed.");
                     var descriptions = new List<string> { description, message.Reason, "" };
 
-                    GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.SignatureSucceeded, AuditEventCategory.TransactionFailed, AuditEventSeverity.Informational,
+                    GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.SignatureSucceeded, AuditEventCategory.ESignature, AuditEventSeverity.Informational,
                                 descriptions, "", Guid.NewGuid(), "Signature");
                 }
             }
@@ -568,7 +573,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                     var description = string.Format("The imported experiments were signed");
                     var descriptions = new List<string> { description, message.Reason, "" };
 
-                    GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.ExportData, AuditEventCategory.TransactionFailed, AuditEventSeverity.Informational,
+                    GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.ExportData, AuditEventCategory.ESignature, AuditEventSeverity.Informational,
                                 descriptions, "", Guid.NewGuid(), "Signature");
 
                 }

@@ -52,6 +52,7 @@ public class EndExperimentTests : DialogTestBase
         Assert.Single(Audits(AuditEventId.Experiment));
         WaitUntil(() => AutoExported().Length == 2);
         Assert.Equal(new[] { "Run 7 Data.tsv", "Run 7 Spectra.tsv" }, AutoExported());
+        WaitUntil(() => !GlobalSettings.IsAutoExport); // later exports are manual again
         GlobalSettings.ExportNed = false;
     }
 
@@ -128,6 +129,7 @@ public class EndExperimentTests : DialogTestBase
         Assert.Equal(saved, H.DataEngine.Experiments.ContainsKey(_id));
         Assert.Equal(saved ? 1 : 0, Audits(AuditEventId.NormalExperimentNameDataChange).Count);
         WaitUntil(() => AutoExported().Length == 2);
+        WaitUntil(() => !GlobalSettings.IsAutoExport);
     }
 
     private ManageTagsDialogViewModel ManageTags(params string[] tags)
