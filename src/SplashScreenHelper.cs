@@ -28,6 +28,8 @@ namespace Pegasus.Client.Core.CommonUI
             // background thread lets it stop with the process.
             var splashCloseThread = new Thread(() => {
                 SplashScreen = new SplashScreen();
+                // Closing the splash ends this thread's dispatcher loop, so the thread finishes.
+                SplashScreen.Closed += (s, e) => SplashScreen.Dispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
                 SplashScreen.Show();
                 System.Windows.Threading.Dispatcher.Run();
             });

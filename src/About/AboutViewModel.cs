@@ -53,6 +53,7 @@ namespace Pegasus.Client.Core.CommonUI.About
             OKCommand = new DelegateCommand<Window>(CloseView);
             ViewAboutCommand = new DelegateCommand(ViewAbout);
             TroubleshootButtonCommand = new DelegateCommand<Window>(OpenTroubleshootWindow);
+            BrimerelIQCommand = new DelegateCommand(LaunchBrimerelIQ, CanLaunchBrimerelIQ);
 
             // Get the version of Pegasus from the Windows registry on a separate thread
             Task.Run(() => GetBundleVersion());
@@ -344,9 +345,9 @@ namespace Pegasus.Client.Core.CommonUI.About
                                         {
                                             var valueFromKey = productListing?.GetValue(valueName) as string;
 
-                                            // A null value also matches, so a non-string registry
-                                            // value takes this branch too.
-                                            if (valueFromKey == null || valueFromKey.Equals(_currentAssemblyLocation, StringComparison.CurrentCultureIgnoreCase))
+                                            // A non-string registry value reads as null and never
+                                            // matches.
+                                            if (valueFromKey != null && valueFromKey.Equals(_currentAssemblyLocation, StringComparison.CurrentCultureIgnoreCase))
                                             {
                                                 // Builds the GUID from the value name by reading its
                                                 // characters in this fixed order; the name must have
@@ -393,11 +394,11 @@ namespace Pegasus.Client.Core.CommonUI.About
 
                         ProductName = bundle.GetValue("DisplayName") as string;
                         var version = bundle.GetValue("Version") as string;
-                        if (version != null)
+                        // A version that does not parse leaves the assembly version in place.
+                        if (version != null && Version.TryParse(version, out var packagerVersion))
                         {
-                            // On a parse failure TryParse sets the field to null, and
-                            // PackagerVersion would then throw.
-                            Version.TryParse(version, out _packagerVersion);
+                            _packagerVersion = packagerVersion;
+                            RaisePropertyChanged(nameof(PackagerVersion));
                         }
                     }
                 }

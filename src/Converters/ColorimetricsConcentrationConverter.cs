@@ -46,9 +46,22 @@ namespace Pegasus.Client.Core.CommonUI.Converters
 		        bool.TryParse(values[4].ToString(), out isDNALimitMode);
 		    }
 
+		    // Slot 1 must hold a boxed ProteinUnitsEnum; until the unit binding resolves the cell
+		    // shows blank.
+		    if (!(values[1] is ProteinUnitsEnum))
+		    {
+		        return string.Empty;
+		    }
+
 		    string converted;
 		    if (isValueValid)
             {
+                // An unset or null value, before its binding resolves, shows blank.
+                if (values[0] == null || values[0] == DependencyProperty.UnsetValue)
+                {
+                    return string.Empty;
+                }
+
                 string strConc = values[0].ToString();
                 // NaN is matched through its culture-specific string form, so it is caught before
                 // parsing and shown as a fixed label.
@@ -64,7 +77,6 @@ namespace Pegasus.Client.Core.CommonUI.Converters
 		            return strConc;
 		        }
 
-		        // Slot 1 must hold a boxed ProteinUnitsEnum; any other type makes this cast throw.
 		        if ((ProteinUnitsEnum) values[1] == ProteinUnitsEnum.Microgram)
                 {
                     // DNA  ug/uL
@@ -103,9 +115,9 @@ namespace Pegasus.Client.Core.CommonUI.Converters
                 }
                 else
                 {
-                    // In this branch an unset value or a zero reading shows blank rather than a
-                    // number.
-                    if (values.Length == 0 || values[0] == DependencyProperty.UnsetValue)
+                    // In this branch an unset or null value or a zero reading shows blank rather
+                    // than a number.
+                    if (values.Length == 0 || values[0] == null || values[0] == DependencyProperty.UnsetValue)
                     {
                         return string.Empty;
                     }

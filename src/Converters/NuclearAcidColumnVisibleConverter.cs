@@ -31,8 +31,8 @@ namespace Pegasus.Client.Core.CommonUI.Converters
                 throw new InvalidOperationException("Converter can only convert to value of type Visibility.");
             }
 
-            // Slot 0 must be a boxed bool; UnsetValue or null here makes the cast throw.
-            if ((bool)values[0] == false)
+            // A switch that is off, or still unset or null while bindings resolve, hides the column.
+            if (!(values[0] is true))
             {
                 return Visibility.Collapsed;
             }

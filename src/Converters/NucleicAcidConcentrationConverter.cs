@@ -36,14 +36,10 @@ namespace Pegasus.Client.Core.CommonUI.Converters
                 bool.TryParse(values[2].ToString(), out isValueValid);
             }
 
-            // Both conditions are required to blank; a valid but unset value continues and is
-            // displayed as text.
+            // An unset value, before its binding resolves, shows blank whatever the flag says.
             if (values.Length == 0 || values[0] == DependencyProperty.UnsetValue)
             {
-                if (!isValueValid)
-                {
-                    return string.Empty;
-                }
+                return string.Empty;
             }
 
             string strConc = values[0].ToString();
@@ -66,7 +62,13 @@ namespace Pegasus.Client.Core.CommonUI.Converters
                 return string.Empty;
             }
 
-            // Slot 1 must be a boxed NucleicAcidUnitsEnum or the cast throws.
+            // Slot 1 must be a boxed NucleicAcidUnitsEnum; until the unit binding resolves the
+            // cell shows blank.
+            if (!(values[1] is NucleicAcidUnitsEnum))
+            {
+                return string.Empty;
+            }
+
             if ((NucleicAcidUnitsEnum)values[1] == NucleicAcidUnitsEnum.Picogram)
             {
                 // ng/ul

@@ -34,18 +34,12 @@ namespace Pegasus.Client.Core.CommonUI.Converters
                 bool.TryParse(values[2].ToString(), out isValueValid);
             }
 
-            // An unset value only blanks out when it is also invalid; a valid unset value falls
-            // through and is shown as its own ToString text.
+            // An unset value, before its binding resolves, shows blank whatever the flag says.
             if (values.Length == 0 || values[0] == DependencyProperty.UnsetValue)  
             {
-                if (!isValueValid)
-                {
-                    return string.Empty;
-                }
+                return string.Empty;
             }
 
-            // values[0] is indexed without a length check, so an empty array throws here when the
-            // value is valid.
             var strConc = values[0].ToString();
             double valDouble;
 
@@ -61,6 +55,13 @@ namespace Pegasus.Client.Core.CommonUI.Converters
 
             // Zero is blanked only for invalid readings; a valid zero still displays.
             if (valDouble == 0 && !isValueValid)
+            {
+                return string.Empty;
+            }
+
+            // Slot 1 must be a boxed ProteinUnitsEnum; until the unit binding resolves the cell
+            // shows blank.
+            if (!(values[1] is ProteinUnitsEnum))
             {
                 return string.Empty;
             }

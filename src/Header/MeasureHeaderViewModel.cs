@@ -533,8 +533,9 @@ namespace Pegasus.Client.Core.CommonUI.Header
 
         /// <summary>
         /// Auto blank can be toggled only while an auto blank or auto measure is in progress or
-        /// ready; in any other state the write is ignored. Checking it unchecks auto measure, so at
-        /// most one auto mode is on at a time.
+        /// ready. Checking it unchecks auto measure, so at most one auto mode is on at a time. The
+        /// one other write accepted is clearing it while Uninitialized, which is what Reset relies
+        /// on.
         /// </summary>
         public bool AutoBlankIsChecked
         {
@@ -550,6 +551,10 @@ namespace Pegasus.Client.Core.CommonUI.Header
                     {
                         AutoMeasureIsChecked = false;
                     }
+                }
+                else if (InstrumentMeasureStatus == InstrumentMeasureStatus.Uninitialized && value == false)
+                {
+                    SetProperty(ref _autoBlankIsChecked, false);
                 }
             }
         }
@@ -738,9 +743,9 @@ namespace Pegasus.Client.Core.CommonUI.Header
 
         /// <summary>
         /// Returns the header to a fresh-experiment state. The status is set to Uninitialized
-        /// first, so the AutoMeasureIsChecked = false below is accepted. AutoBlankIsChecked = false
-        /// is ignored in that state and keeps its value. IsAutoNamingChecked runs before NameBase
-        /// and SampleIndex, so those end as empty and null.
+        /// first, so the AutoBlankIsChecked = false and AutoMeasureIsChecked = false below are
+        /// accepted. IsAutoNamingChecked runs before NameBase and SampleIndex, so those end as
+        /// empty and null.
         /// </summary>
         public void Reset()
         {
