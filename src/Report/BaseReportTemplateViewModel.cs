@@ -221,7 +221,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
         public void SetAbsorbanceWavelengths(List<int> absorbanceWavelengths)
         {
-            AbsorbanceWavelengths = absorbanceWavelengths;
+            AbsorbanceWavelengths = absorbanceWavelengths ?? new List<int>();
         }
 
         public void CopyExtraColumns()
@@ -445,6 +445,9 @@ namespace Pegasus.Client.Core.CommonUI.Report
             var experimentGuid = Data.First().ExperimentId;
 
             //Verify electronic signature
+            // An earlier request still awaiting its reply keeps its subscription; it is dropped so
+            // only one reply appends the signature log.
+            EventAggregator.GetEvent<PubSubEvent<IExperimentVerifiedEvent>>().Unsubscribe(Handle);
             EventAggregator.GetEvent<PubSubEvent<IExperimentVerifiedEvent>>().Subscribe(Handle);
             SignatureEngineClient.VerifyExperiment(experimentGuid);
         }

@@ -449,11 +449,15 @@ namespace Pegasus.Client.Core.CommonUI.Report
         }
 
         /// <summary>
-        /// Appends the quantitation columns again to the existing Columns list.
+        /// Appends the quantitation columns to the existing Columns list when they are not in it
+        /// yet.
         /// </summary>
         public override void ShowMoreColumns()
         {
-            AddQuantResultColumns();
+            if (!Columns.Any(c => c.Key == "AvgConc"))
+            {
+                AddQuantResultColumns();
+            }
         }
         #region help functions
         private Grid GenerateColorimetricsStandardGrid()

@@ -143,15 +143,15 @@ namespace Pegasus.Client.Core.CommonUI.Report
                             EquationHelper.AddStandardScatterPoints(svModel, conList, absList);
 
                             // The pairs are assumed to follow the order in which the standards
-                            // appear in displayDataList. The n-th standard gets the n-th pair, so
-                            // there must be no more standards than pairs.
+                            // appear in displayDataList. The n-th standard gets the n-th pair;
+                            // standards past the last pair keep their own values.
                             var calCounter = 0;
 
                             foreach (var item in displayDataList)
                             {
                                 // Each standard row's quantitative values are replaced by its
                                 // rounded concentration and absorbance from the curve.
-                                if (((CustomSpectralData)item).IsStandard)
+                                if (((CustomSpectralData)item).IsStandard && calCounter < conList.Count)
                                 {
                                     ((CustomSpectralData)item).QuantResultValues.Clear();
                                     ((CustomSpectralData)item).QuantResultValues.Add(conList[calCounter]);
@@ -168,11 +168,11 @@ namespace Pegasus.Client.Core.CommonUI.Report
                         {
                             List<object> quantSampleValues = new List<object>();
                             quantSampleValues.AddRange(((CustomSpectralData)item).QuantResultValues);
-                            if (quantSampleValues.Count > 0)
+                            // Both the concentration [0] and the absorbance [1] are needed; a
+                            // sample with fewer values is left off the curve.
+                            if (quantSampleValues.Count > 1)
                             {
                                 double tmpConc = 0.0, tmpAbs = 0.0;
-                                // A sample with a single quantitative value would make index 1
-                                // throw, because only Count > 0 is checked.
                                 if (double.TryParse(quantSampleValues[0].ToString(), out tmpConc) &&
                                     double.TryParse(quantSampleValues[1].ToString(), out tmpAbs))
                                 {

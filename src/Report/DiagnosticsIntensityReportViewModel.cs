@@ -86,10 +86,20 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 IntensityCheckSpectralData biasDisplayData = processor.ProcessBias();
                 processor.GetResultsInfo();
 
+                // A check that yielded no data adds no spectrum.
                 var lst = new List<IDataVector>();
-                lst.Add(uvDisplayData.DataVector);
-                lst.Add(visDisplayData.DataVector);
-                lst.Add(biasDisplayData.DataVector);
+                if (uvDisplayData?.DataVector != null)
+                {
+                    lst.Add(uvDisplayData.DataVector);
+                }
+                if (visDisplayData?.DataVector != null)
+                {
+                    lst.Add(visDisplayData.DataVector);
+                }
+                if (biasDisplayData?.DataVector != null)
+                {
+                    lst.Add(biasDisplayData.DataVector);
+                }
 
                 string strStatus = $"{measurement.ExperimentName} - {Strings.strPassed}";
 

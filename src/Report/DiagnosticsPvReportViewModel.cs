@@ -165,17 +165,6 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 // The trend section is appended before the per-measurement spectra and tables, so
                 // it is always first in the report.
                 ReportHelper.AppendInfo(ref _report, Resources.Localization.Strings.strMeasurementCurve, gridMeasurements);
-
-                // Either signatures or a page-count update follows the trend page; the page count
-                // is updated again at the end in both cases.
-                if (ShowSignatures && HasSignatureDisplay)
-                {
-                    ShowSignatureLog();
-                }
-                else
-                {
-                    UpdatePageCount();
-                }
             }
 
             foreach (var measurementTO in Data)
@@ -225,7 +214,16 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 }
             }
 
-            UpdatePageCount();
+            // Signatures come last, after every measurement's spectra and tables; their reply
+            // updates the page count, otherwise it is updated here.
+            if (ShowSignatures && HasSignatureDisplay)
+            {
+                ShowSignatureLog();
+            }
+            else
+            {
+                UpdatePageCount();
+            }
         }
 
         /// <summary>

@@ -409,11 +409,14 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
         /// <summary>
         /// Without the removal step, re-adding the quant columns would also bring back the unwanted
-        /// keys. The add step itself appends the quant columns again on every call.
+        /// keys. The quant columns are added only when they are not in Columns yet.
         /// </summary>
         public override void ShowMoreColumns()
         {
-            AddNucleicAcidQuantResultColumns();
+            if (!Columns.Any(c => c.Key == "AvgConc"))
+            {
+                AddNucleicAcidQuantResultColumns();
+            }
             RemoveUnnecessaryColumns();
         }
 

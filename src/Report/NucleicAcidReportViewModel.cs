@@ -280,11 +280,15 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
         /// <summary>
         /// The removal step runs again so columns that should not be shown never appear again after
-        /// more columns are added.
+        /// more columns are added. The quantification columns are added only when PrepareData has
+        /// not added them already.
         /// </summary>
         public override void ShowMoreColumns()
         {
-            AddNucleicAcidQuantResultColumns();
+            if (!Columns.Any(c => c.Key == "AvgConc"))
+            {
+                AddNucleicAcidQuantResultColumns();
+            }
             RemoveUnnecessaryColumns();
         }
 

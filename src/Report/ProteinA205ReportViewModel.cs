@@ -241,7 +241,10 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
         public override void ShowMoreColumns()
         {
-            AddQuantResultColumns();
+            if (!Columns.Any(c => c.Key == "AvgConc"))
+            {
+                AddQuantResultColumns();
+            }
             RemoveUnnecessaryColumns();
         }
 

@@ -294,12 +294,15 @@ namespace Pegasus.Client.Core.CommonUI.Report
         }
 
         /// <summary>
-        /// Each call adds the quant columns again. Nothing here checks for keys already present in
-        /// Columns.
+        /// The quant columns are added only when they are not in Columns yet, so a call after
+        /// PrepareData adds no duplicates.
         /// </summary>
         public override void ShowMoreColumns()
         {
-            AddQuantResultColumns();
+            if (!Columns.Any(c => c.Key == "AvgConc"))
+            {
+                AddQuantResultColumns();
+            }
             RemoveUnnecessaryColumns();
         }
 

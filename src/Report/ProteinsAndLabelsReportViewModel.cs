@@ -432,12 +432,15 @@ namespace Pegasus.Client.Core.CommonUI.Report
         }
 
         /// <summary>
-        /// Re-runs the quant column setup. The removals are safe to repeat, but the quant columns
-        /// are added again each call.
+        /// Re-runs the quant column setup. The removals are safe to repeat; the quant columns are
+        /// added only when they are not in Columns yet.
         /// </summary>
         public override void ShowMoreColumns()
         {
-            AddQuantResultColumns();
+            if (!Columns.Any(c => c.Key == "AvgConc"))
+            {
+                AddQuantResultColumns();
+            }
             RemoveUnnecessaryColumns();
         }
 

@@ -137,6 +137,8 @@ namespace Pegasus.Client.Core.CommonUI.Report
                                 ((ReportColumnValue)item).ExtraColumns.Clear();
                             }
                         }
+
+                        viewModel.RefreshContent();
                     }
                     else
                     {
