@@ -14,10 +14,9 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
     public abstract class CustomDialogViewModelBase : DialogViewModelBase
     {
         /// <summary>
-        /// Static, so elapsed time is shared by all dialogs and reset to 0 on timeout or on any
-        /// close.
+        /// Elapsed time of this dialog's countdown, reset to 0 on timeout or on close.
         /// </summary>
-        private static int _elapsedMilliseconds;
+        private int _elapsedMilliseconds;
 
         private static readonly object LockObj = new object();
 
@@ -93,8 +92,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                             if (!CancellationTokenSource.IsCancellationRequested &&
                                 _elapsedMilliseconds >= TimeoutInMilliseconds)
                             {
-                                // Reset before ProcessTimeout so the next dialog starts counting
-                                // from zero.
+                                // Reset before ProcessTimeout so the count starts from zero again.
                                 _elapsedMilliseconds = 0;
                                 // Runs on a pool thread, not the UI thread.
                                 ProcessTimeout();

@@ -15,6 +15,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 if (value != _customFactor)
                 {
                     SetProperty(ref _customFactor, value);
+                    CloseDialogCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -31,6 +32,12 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             parameters.TryGetValue("Factor", out float factor);
             // Two decimals with the current culture, e.g. 1.5 becomes "1.50".
             CustomFactor = factor.ToString("N2");
+        }
+
+        protected override bool CanExecuteCloseDialog(string parameter)
+        {
+            // Done needs a number in the box; empty or other text is refused.
+            return parameter?.ToLower() != "done" || float.TryParse(CustomFactor, out _);
         }
 
         protected override DialogResult CreateResult(string parameter)

@@ -47,7 +47,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 .Subscribe(HandleGetCuvetteSettings);
             CurentCuvetteSettings = cuvetteSettings;
             InitForCuvette();
-            _heatText = string.Format(Strings.strHeat, "37", '°');
+            _heatText = _heatText ?? string.Format(Strings.strHeat, "37", '°');
         }
 
         private void HandleGetCuvetteSettings(IInstrumentConfigEvent message)

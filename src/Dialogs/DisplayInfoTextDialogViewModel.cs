@@ -36,9 +36,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             set
             {
                 SetProperty(ref _textToDisplay, value);
-                // Passes the text itself as the property name, not the name "TextToDisplay";
-                // SetProperty has already raised the notification.
-                RaisePropertyChanged(TextToDisplay);
+                // SetProperty has already raised this notification.
+                RaisePropertyChanged(nameof(TextToDisplay));
             }
         }
     }

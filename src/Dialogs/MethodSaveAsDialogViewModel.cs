@@ -110,7 +110,9 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             // Tries "Name - copy (1)" up to "(999)" and returns the first name not in the list.
             for (var i = 1; i < 1000; i++)
             {
-                var currentMethodName = originalMethodName + string.Format(standard, i);
+                var suffix = string.Format(standard, i);
+                // The original is shortened so the numbered suffix fits MethodName's 50 characters.
+                var currentMethodName = originalMethodName.Substring(0, Math.Min(originalMethodName.Length, 50 - suffix.Length)) + suffix;
                 if (ValidateMethodName(currentMethodName))
                 {
                     return currentMethodName;

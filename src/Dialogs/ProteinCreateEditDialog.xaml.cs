@@ -75,6 +75,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 				{
 					_epsilon1000 = value;
 					RaisePropertyChanged(nameof(Epsilon1000));
+					CloseDialogCommand.RaiseCanExecuteChanged();
 				}
 			}
 		}
@@ -88,6 +89,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 				{
 					_mWkda = value;
 					RaisePropertyChanged(nameof(MWkda));
+					CloseDialogCommand.RaiseCanExecuteChanged();
 				}
 			}
 		}
@@ -101,6 +103,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 				{
 					_extCoeff = value;
 					RaisePropertyChanged(nameof(ExtCoeff));
+					CloseDialogCommand.RaiseCanExecuteChanged();
 				}
 			}
 		}
@@ -153,6 +156,14 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 			ExtCoeff = proteinType.ExtCoeff?.ToString("F2");
 		}
 
+		protected override bool CanExecuteCloseDialog(string parameter)
+		{
+			// Done needs a number in each field of the chosen kind; empty or separator-only text is refused.
+			return parameter?.ToLower() != "done" || (ProteinType?.IsMolar == true
+				? double.TryParse(Epsilon1000, out _) && double.TryParse(MWkda, out _)
+				: double.TryParse(ExtCoeff, out _));
+		}
+
 		protected override DialogResult CreateResult(string parameter)
 		{
 			DialogResult result = new DialogResult();
@@ -162,8 +173,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 			{
 				if (ProteinType.IsMolar)
 				{
-					// All three are read in the current culture they are shown in; Epsilon1000 falls back
-					// to 0 on bad text, while MWkda and ExtCoeff throw on bad text.
+					// All three are read in the current culture they are shown in; CanExecuteCloseDialog
+					// refuses Done until those of the chosen kind parse.
 					double.TryParse(Epsilon1000, out double intEpsilon1000);
 					ProteinType.Epsilon1000 = intEpsilon1000;
 					ProteinType.MWkda = double.Parse(MWkda);

@@ -31,8 +31,9 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 
         private void WibHelpBrowser_OnNavigated(object sender, NavigationEventArgs e)
         {
-            // Back availability changes after each navigation, so the command state is refreshed.
+            // Back and forward availability change after each navigation, so the command states are refreshed.
             ViewModel.PreviousPageCommand.RaiseCanExecuteChanged();
+            ViewModel.NextPageCommand.RaiseCanExecuteChanged();
         }
     }
 }

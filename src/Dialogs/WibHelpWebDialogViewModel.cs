@@ -39,6 +39,7 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
         public WibHelpWebDialogViewModel()
         {
             PreviousPageCommand = new DelegateCommand(ExecutePreviousPageCommand, CanExecutePreviousPageCommand);
+            NextPageCommand = new DelegateCommand(ExecuteNextPageCommand, CanNextPageCommand);
             HomePageCommand = new DelegateCommand(GoHome);
         }
 

@@ -73,7 +73,11 @@ public class ResultDialogTests : DialogTestBase
         vm.OnDialogOpened(new DialogParameters { { "Factor", 1.5f } });
         Assert.Equal("1.50", vm.CustomFactor);
 
+        // Done is refused while the box holds no number.
+        vm.CustomFactor = "";
+        Assert.False(vm.CloseDialogCommand.CanExecute("done"));
         vm.CustomFactor = "33.456";
+        Assert.True(vm.CloseDialogCommand.CanExecute("done"));
         vm.CloseDialogCommand.Execute("done");
 
         Assert.Equal(ButtonResult.OK, closed().Result);
@@ -158,6 +162,13 @@ public class ResultDialogTests : DialogTestBase
         var closed = Closed(vm);
         vm.OnDialogOpened(new DialogParameters { { "ProteinType", protein }, { "Operate", "Create" }, { "Names", new List<string>() } });
         Assert.Equal((Strings.strAddNewProtein, true, null), (vm.Title, vm.IsCreating, vm.Epsilon1000));
+
+        // Done is refused while a field of the chosen kind is empty or only a separator.
+        Assert.False(vm.CloseDialogCommand.CanExecute("done"));
+        (vm.Epsilon1000, vm.MWkda) = ("43.82", ".");
+        Assert.False(vm.CloseDialogCommand.CanExecute("done"));
+        vm.MWkda = "66.4";
+        Assert.True(vm.CloseDialogCommand.CanExecute("done"));
 
         vm.CloseDialogCommand.Execute("cancel");
 
