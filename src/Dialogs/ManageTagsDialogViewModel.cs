@@ -150,9 +150,9 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                 "Tags"
                 };
 
-                var storageLocation = $"Updated tags for experiment \"{Experiment.Name}\".";
+                var reason = $"Updated tags for experiment \"{Experiment.Name}\".";
                 //audit the event of the tags change
-                GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.DataReview, AuditEventCategory.Data, AuditEventSeverity.Informational, audit_data_items, storageLocation, Guid.NewGuid(), "Experiment");
+                GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.DataReview, AuditEventCategory.Data, AuditEventSeverity.Informational, audit_data_items, reason, Guid.NewGuid(), "Experiment");
 
                 _eventAggregator.GetEvent<PubSubEvent<IExperimentNameTagsUpdateEvent>>().Unsubscribe(HandleExperimentNameTagsUpdateEvent);
             }
