@@ -99,9 +99,9 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
                       string.Empty, Experiment.Name
                    
                     };
-                string xdescription = string.Format("{0}", $"End experiment {Experiment.Name}.");
+                string reason = string.Format("{0}", $"End experiment {Experiment.Name}.");
 
-                GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.NormalExperimentNameDataChange, AuditEventCategory.DataChange, AuditEventSeverity.Low, auditDescriptions, xdescription, Guid.NewGuid(), "Experiment");
+                GlobalSettings.SecurityService.AddAuditEvent(AuditEventId.NormalExperimentNameDataChange, AuditEventCategory.DataChange, AuditEventSeverity.Low, auditDescriptions, reason, Guid.NewGuid(), "Experiment");
             }
             _eventAggregator.GetEvent<PubSubEvent<IExperimentNameTagsUpdateEvent>>().Unsubscribe(HandleExperimentNameTagsUpdateEvent);
             _updateSucceed = experimentNameTagsUpdateEvent.IsDone;
