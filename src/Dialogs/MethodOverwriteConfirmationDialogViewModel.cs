@@ -34,8 +34,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             {
                 // Names are capped at 50 characters before illegal file-name characters are
                 // stripped, so the result can be shorter than 50.
-                var maxMethodLength = value.Length > 50 ? value.Substring(0, 50) : value;
-                _methodName = FilePathSanitizer.RemoveIllegalCharFromFileName(maxMethodLength);
+                var truncatedName = value.Length > 50 ? value.Substring(0, 50) : value;
+                _methodName = FilePathSanitizer.RemoveIllegalCharFromFileName(truncatedName);
                 RaisePropertyChanged();
             }
         }

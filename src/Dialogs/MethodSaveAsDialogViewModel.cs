@@ -32,8 +32,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
             get => _methodName;
             set
             {
-                var maxMethodLength = value.Length > 50 ? value.Substring(0, 50) : value;
-                _methodName = FilePathSanitizer.RemoveIllegalCharFromFileName(maxMethodLength);
+                var truncatedName = value.Length > 50 ? value.Substring(0, 50) : value;
+                _methodName = FilePathSanitizer.RemoveIllegalCharFromFileName(truncatedName);
                 RaisePropertyChanged();
             }
         }
