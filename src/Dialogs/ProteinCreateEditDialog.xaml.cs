@@ -175,8 +175,8 @@ namespace Pegasus.Client.Core.CommonUI.Dialogs
 				{
 					// All three are read in the current culture they are shown in; CanExecuteCloseDialog
 					// refuses Done until those of the chosen kind parse.
-					double.TryParse(Epsilon1000, out double intEpsilon1000);
-					ProteinType.Epsilon1000 = intEpsilon1000;
+					double.TryParse(Epsilon1000, out double epsilon1000);
+					ProteinType.Epsilon1000 = epsilon1000;
 					ProteinType.MWkda = double.Parse(MWkda);
 					// Clears the fields of the other unit so only one set of values is stored.
 					ProteinType.ExtCoeff = null;
