@@ -57,7 +57,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
         private bool _canShowProperties;
         private bool _showTable = true;
         private bool _showExtraColumns;
-        private string _reportReportPageCount;
+        private string _reportPageCount;
         private ObservableCollection<string> _reportPages;
 
         public BaseReportTemplateViewModel(IEventAggregator eventAggregator, IDataEngineClient dataEngineClient,
@@ -197,8 +197,8 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
         public string ReportPageCount
         {
-            get => _reportReportPageCount;
-            set => SetProperty(ref _reportReportPageCount, value);
+            get => _reportPageCount;
+            set => SetProperty(ref _reportPageCount, value);
         }
 
         public ObservableCollection<string> ReportPages
