@@ -23,7 +23,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
 {
     public class ProteinA280ReportViewModel : BaseReportTemplateViewModel
     {
-        private readonly List<string> _nucleicAcidQuantResultItemNames;
+        private readonly List<string> _proteinQuantResultItemNames;
         public ProteinA280ReportViewModel(IEventAggregator eventAggregator,
                                                      IDataEngineClient dataEngineClient,
                                                      ISignatureEngineClient signatureEngineClient)
@@ -35,7 +35,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
             // Keys in this list are bound by this class in ProcessSelectedColumn. Any other key is
             // passed to the base class. Every column added in AddQuantResultColumns must appear
             // here.
-            _nucleicAcidQuantResultItemNames = new List<string>
+            _proteinQuantResultItemNames = new List<string>
             {"AvgConc", "AvgA280", "AvgA260280", "ProteinSubType", "ExtCoeff", "ExtCoeff1000", "MolWeight", "Contaminants", "DeconvolutionData.PureAvrConc", "MonitorWavelength"};
         }
         protected override void PrepareData()
@@ -308,7 +308,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
 
         protected override bool ProcessSelectedColumn(DataGrid dataGrid, ReportColumnValue item)
         {
-            if (_nucleicAcidQuantResultItemNames.Contains(item.Key))
+            if (_proteinQuantResultItemNames.Contains(item.Key))
             {
                 var dataGridColumn = new DataGridTextColumn
                 {
