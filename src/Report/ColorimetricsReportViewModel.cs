@@ -86,18 +86,18 @@ namespace Pegasus.Client.Core.CommonUI.Report
             // The last standard record is used because its QuantResultList is the one read for the
             // curve results. When there are no standards, all standard handling is skipped, but
             // samples are still processed.
-            ColorimetricsSpectralData firstStandardData = _colorimetricsSpetralDatas.Select(x => (ColorimetricsSpectralData)x).Where(x => x.IsStandard).LastOrDefault();
+            ColorimetricsSpectralData lastStandardData = _colorimetricsSpetralDatas.Select(x => (ColorimetricsSpectralData)x).Where(x => x.IsStandard).LastOrDefault();
 
-            if (firstStandardData != null)
+            if (lastStandardData != null)
             {
                 List<double> curvePoints = new List<double>();
                 List<double> absorbances = new List<double>();
                 // The replicate count passed here is 1, whereas the curve plot passes the
                 // standards' real ReplicateNumber to the same call.
-                firstStandardData.QuantResultList.GetColorimetricsAnalysisResult(1, curvePoints, absorbances);
+                lastStandardData.QuantResultList.GetColorimetricsAnalysisResult(1, curvePoints, absorbances);
                 int standardIndex = 0;
                 var datas = _colorimetricsSpetralDatas.Select(x => (ColorimetricsSpectralData)x).Where(x => x.IsStandard).GroupBy(y => y.StandardIndex);
-                    if (firstStandardData.StandardDataInfo.CurveType == "Interpolation")
+                    if (lastStandardData.StandardDataInfo.CurveType == "Interpolation")
                     {
 
                         foreach (var data in datas)
