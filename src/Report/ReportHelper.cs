@@ -33,7 +33,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
         {
             // Set only when this call starts a new page; the plot then fills rows 0 and 1, and the
             // page is added to the report here.
-            bool padding = false;
+            bool isNewPage = false;
 
             // A null page means no half-filled plot page is waiting. A non-null page and grid come
             // from an earlier call that left rows 2 and 3 free.
@@ -43,7 +43,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 currentPage = GeneratePage(ref report, out currentGrid, PageContentType.Plot);
                 // Only the first plot on a page adds the page to the report. The second plot goes
                 // into the page that is already in the document.
-                padding = true;
+                isNewPage = true;
             }
 
             // Add the label to the current grid
@@ -63,12 +63,12 @@ namespace Pegasus.Client.Core.CommonUI.Report
             currentGrid.Children.Add(plot);
 
             // Set the rows for the label and then plot
-            Grid.SetRow(labelText, padding ? 0 : 2);
+            Grid.SetRow(labelText, isNewPage ? 0 : 2);
             // Rows 0/1 and 2/3 match the four rows GeneratePage builds for a Plot page. Each star
             // row takes half of the space left after the auto label rows.
-            Grid.SetRow(plot, padding ? 1 : 3);
+            Grid.SetRow(plot, isNewPage ? 1 : 3);
 
-            if (padding)
+            if (isNewPage)
             {
                 // Adds the first page to the report
                 var newPageContent = new PageContent();
