@@ -36,8 +36,8 @@ namespace Pegasus.Client.Core.CommonUI.Report
             // initial order.
             var sample = ExtractionExtensions.ToUvVisSpectralData(FirstDatum);
 
-            var sampleTests = sample.GetType().GetProperties();
-            foreach (var propertyInfo in sampleTests)
+            var properties = sample.GetType().GetProperties();
+            foreach (var propertyInfo in properties)
             {
                 if (PropertyLookup.ContainsKey(propertyInfo.Name))
                 {
