@@ -54,11 +54,12 @@ namespace Pegasus.Client.Core.CommonUI.Report
         /// </summary>
         protected override void PrepareData()
         {
-            var tmp = new CustomMethodData();
+            var customMethod = new CustomMethodData();
             MeasurementTO tmpMeasurement = this.FirstDatum;
-            // ToCustomSpectralData(tmp) also fills tmp, which is kept as _customMethod so the
-            // method grid and the dynamic column names come from the first measurement.
-            foreach (PropertyInfo pInfo in tmpMeasurement.ToCustomSpectralData(tmp).GetType().GetProperties())
+            // ToCustomSpectralData(customMethod) also fills customMethod, which is kept as
+            // _customMethod so the method grid and the dynamic column names come from the first
+            // measurement.
+            foreach (PropertyInfo pInfo in tmpMeasurement.ToCustomSpectralData(customMethod).GetType().GetProperties())
             {
                 if (this.PropertyLookup.ContainsKey(pInfo.Name))
                 {
@@ -75,7 +76,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                     this.Columns.Add(col);
                 }
             }
-            this._customMethod = tmp;
+            this._customMethod = customMethod;
             // Runs after _customMethod is set, because AddCustomQuantResultColumns returns early
             // while it is null.
             AddCustomQuantResultColumns();
@@ -210,14 +211,14 @@ namespace Pegasus.Client.Core.CommonUI.Report
                     for (int i = 0; i < iPages; i++)
                     {
                         var measurements = new List<SpectralDataInfo>();
-                        for (int halfPageCount = i * BaseReportTemplateViewModel.NumRowsOnPage;
-                             halfPageCount < (displayDataList.Count - iRemainder);
-                             halfPageCount++)
+                        for (int row = i * BaseReportTemplateViewModel.NumRowsOnPage;
+                             row < (displayDataList.Count - iRemainder);
+                             row++)
                         {
-                            measurements.Add(displayDataList[halfPageCount]);
+                            measurements.Add(displayDataList[row]);
                             // Once a page's last row is added, its table is emitted and the inner
                             // loop stops. Only the first table carries the result heading.
-                            if (halfPageCount == ((BaseReportTemplateViewModel.NumRowsOnPage  * (i + 1)) - 1))
+                            if (row == ((BaseReportTemplateViewModel.NumRowsOnPage  * (i + 1)) - 1))
                             {
                                 lstDataGrid = this.GenerateDataGrid(measurements);
                                 string strName = Strings.RResult;
