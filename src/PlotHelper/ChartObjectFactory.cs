@@ -238,22 +238,20 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
             plotModel.PlotAreaBorderThickness = new OxyThickness(0.0, 0.0, 0.0, 0.0);
             //Add Crosshair:
             plotModel.SelectionColor = OxyColor.FromArgb(0xff, 25, 167, 254);
-            var annotation1 = new LineAnnotation
+            var crosshairV = new LineAnnotation
             {
                 Type = LineAnnotationType.Vertical,
                 Color = OxyColors.White,
                 StrokeThickness = 1.05,
                 LineStyle = LineStyle.Solid
             };
-            LineAnnotation crosshairV = annotation1;
-            var annotation2 = new LineAnnotation
+            var crosshairH = new LineAnnotation
             {
                 Type = LineAnnotationType.Horizontal,
                 Color = OxyColors.White,
                 StrokeThickness = 1.05,
                 LineStyle = LineStyle.Solid
             };
-            LineAnnotation crosshairH = annotation2;
             plotModel.Annotations.Add(crosshairV);
             plotModel.Annotations.Add(crosshairH);
             // Moves the crosshair lines to the data coordinates under the cursor.
