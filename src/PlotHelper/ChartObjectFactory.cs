@@ -166,7 +166,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 themeBackground = OxyColor.FromArgb(backgroundColorBrush.Color.A, backgroundColorBrush.Color.R, backgroundColorBrush.Color.G,
                     backgroundColorBrush.Color.B);
             }
-            var themeForeground = OxyColor.FromArgb(0xff, 52, 69, 80);
+            var themeForeground = ChartConstants.TextColor;
             tryFindResource = Application.Current.TryFindResource("PlotNormalColor");
             if (tryFindResource != null)
             {
@@ -184,7 +184,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
         public static PlotModel CreateCustomCurvePlotModel(OxyColor themeForeground, OxyColor themeBackground)
         {
             var plotModel = new PlotModel();
-            var margins = new OxyThickness(50, 0, 0, 50);
+            var margins = ChartConstants.Margins;
             plotModel.PlotMargins = margins;
             plotModel.SubtitleFontSize = 16;
             plotModel.TitleColor = themeForeground;
@@ -237,7 +237,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
             plotModel.PlotAreaBorderColor = themeBackground;
             plotModel.PlotAreaBorderThickness = new OxyThickness(0.0, 0.0, 0.0, 0.0);
             //Add Crosshair:
-            plotModel.SelectionColor = OxyColor.FromArgb(0xff, 25, 167, 254);
+            plotModel.SelectionColor = ChartConstants.MostRecentBlueLine;
             var crosshairV = new LineAnnotation
             {
                 Type = LineAnnotationType.Vertical,
@@ -291,7 +291,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 themeBackground = OxyColor.FromArgb(backgroundColorBrush.Color.A, backgroundColorBrush.Color.R, backgroundColorBrush.Color.G,
                     backgroundColorBrush.Color.B);
             }
-            var themeForeground = OxyColor.FromArgb(0xff, 52, 69, 80);
+            var themeForeground = ChartConstants.TextColor;
             tryFindResource = Application.Current.TryFindResource("PlotNormalColor");
             if (tryFindResource != null)
             {
