@@ -593,18 +593,18 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
                 var trackerX = new LineAnnotation() { Text = wavelength.ToString("F0") + " nm", TextOrientation = AnnotationTextOrientation.AlongLine, LineStyle = LineStyle.Solid, StrokeThickness = 3.0, Type = LineAnnotationType.Vertical, X = wavelength };
                 if (count == 0)
                 {
-                    trackerX.Color = OxyColor.FromArgb(255, 25, 167, 254);
-                    trackerX.TextColor = OxyColor.FromArgb(255, 25, 167, 254);
+                    trackerX.Color = ChartConstants.MostRecentBlueLine;
+                    trackerX.TextColor = ChartConstants.MostRecentBlueLine;
                 }
                 if (count == 1)
                 {
-                    trackerX.Color = OxyColor.FromArgb(255, 76, 205, 10);
-                    trackerX.TextColor = OxyColor.FromArgb(255, 76, 205, 10);
+                    trackerX.Color = ChartConstants.GreenLine;
+                    trackerX.TextColor = ChartConstants.GreenLine;
                 }
                 if (count == 2)
                 {
-                    trackerX.Color = OxyColor.FromArgb(255, 238, 123, 0);
-                    trackerX.TextColor = OxyColor.FromArgb(255, 238, 123, 0);
+                    trackerX.Color = ChartConstants.OrangeLine;
+                    trackerX.TextColor = ChartConstants.OrangeLine;
                 }
                 count++;
 
