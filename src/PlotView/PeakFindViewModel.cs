@@ -14,6 +14,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
 using Pegasus.Client.Core.ViewObjects;
+using Pegasus.Client.Core.CommonUI.PlotHelper;
 using System.Collections.Generic;
 
 namespace Pegasus.Client.Core.CommonUI.PlotView
@@ -197,18 +198,18 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
             var newModel = new PlotModel();
 
             //apply styles
-            var backgroundColor = OxyColor.FromArgb(0xFF, 0xFF, 0xFF, 0xFF);
+            var backgroundColor = ChartConstants.BackgroundColor;
             // Theme brushes override the built-in colours when the application resources define
             // them.
             if (System.Windows.Application.Current.TryFindResource("PlotBackgroundColor") is SolidColorBrush backgroundBrush)
                 backgroundColor = OxyColor.FromArgb(backgroundBrush.Color.A, backgroundBrush.Color.R, backgroundBrush.Color.G, backgroundBrush.Color.B);
 
-            var normalColor = OxyColor.FromArgb(0xFF, 0x34, 0x45, 0x50);
+            var normalColor = ChartConstants.TextColor;
             if (System.Windows.Application.Current.TryFindResource("PlotNormalColor") is SolidColorBrush normalBrush)
                 normalColor = OxyColor.FromArgb(normalBrush.Color.A, normalBrush.Color.R, normalBrush.Color.G, normalBrush.Color.B);
 
 
-            var plotMargins = new OxyPlot.OxyThickness(50, 0, 0, 50);
+            var plotMargins = ChartConstants.Margins;
             newModel.PlotMargins = plotMargins;
 
             newModel.SubtitleFontSize = 16;
