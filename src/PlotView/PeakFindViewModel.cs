@@ -343,7 +343,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
                     // Width-to-height ratio of the plot area. It puts the horizontal distance test
                     // on a scale comparable to the vertical test, so grabbing a vertical line
                     // needs a similar on-screen closeness.
-                    var scale = ((double)Model.Width - Model.ActualPlotMargins.Left) / (Model.Height - Model.ActualPlotMargins.Bottom);
+                    var scale = (Model.Width - Model.ActualPlotMargins.Left) / (Model.Height - Model.ActualPlotMargins.Bottom);
                     var dataPoint = Axis.InverseTransform(e.Position, newModel.DefaultXAxis, newModel.DefaultYAxis);
                     // Order matters: the start line is tested before the end line, then the
                     // threshold. If lines lie within 5% of each other, the earlier one wins, and a
@@ -579,7 +579,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
                 SetProperty(ref _panIndex, value);
                 if (_selectedSeries != null)
                 {
-                    var scale = ((double)Model.Width - Model.ActualPlotMargins.Left) / (Model.Height - Model.ActualPlotMargins.Bottom);
+                    var scale = (Model.Width - Model.ActualPlotMargins.Left) / (Model.Height - Model.ActualPlotMargins.Bottom);
 
                     _crosshairV.X = value;
                     // The horizontal crosshair arm spans 10% of the X range either side, divided
