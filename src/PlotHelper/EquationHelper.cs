@@ -205,7 +205,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 return;
             }
 
-            var white = OxyColor.FromRgb(253, 144, 1);
+            var orange = OxyColor.FromRgb(253, 144, 1);
 
             // The horizontal line stops at X = con and the vertical line stops at Y = abs, so
             // together they form an L that ends at the point.
@@ -214,7 +214,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 Type = LineAnnotationType.Horizontal,
                 Y = abs,
                 MaximumX = con,
-                Color = white,
+                Color = orange,
                 LineStyle = LineStyle.Solid
             };
             var lineAnno = new LineAnnotation
@@ -222,7 +222,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 Type = LineAnnotationType.Vertical,
                 X = con,
                 MaximumY = abs,
-                Color = white,
+                Color = orange,
                 LineStyle = LineStyle.Solid
             };
             curveModel.Annotations.Add(lineAnno);
@@ -237,12 +237,12 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
         /// </summary>
         public static void AddSampleScatterPoints(PlotModel curveModel, double con, double abs)
         {
-            OxyColor white = OxyColor.FromRgb(253, 144, 1);
+            OxyColor orange = OxyColor.FromRgb(253, 144, 1);
 
             var scatterSeries1 = new ScatterSeries
             {
-                MarkerFill = white,
-                MarkerStroke = white,
+                MarkerFill = orange,
+                MarkerStroke = orange,
                 MarkerStrokeThickness = 1,
                 MarkerType = MarkerType.Circle,
                 MarkerSize = 5,
