@@ -263,18 +263,18 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
         public static void RemoveSampleScatterPoints(PlotModel curveModel, double con, double abs)
         {
             // The exact type check skips subclasses of ScatterSeries.
-            var lineSeries = curveModel.Series.Where(x => x.GetType() == typeof(ScatterSeries));
-            foreach (var series in lineSeries)
+            var scatterSeries = curveModel.Series.Where(x => x.GetType() == typeof(ScatterSeries));
+            foreach (var series in scatterSeries)
             {
-                var test = series as ScatterSeries;
-                if (test != null)
+                var scatter = series as ScatterSeries;
+                if (scatter != null)
                 {
-                    var p = test.Points.Find((ScatterPoint r) =>
+                    var p = scatter.Points.Find((ScatterPoint r) =>
                         Math.Round(r.X, 3).Equals(con) && Math.Round(r.Y, 3).Equals(abs));
 
                     if (p != null)
                     {
-                        test.Points.Remove(p);
+                        scatter.Points.Remove(p);
                     }
                 }
             }
