@@ -52,7 +52,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
             plotModel.LegendPosition = LegendPosition.TopLeft;
             plotModel.LegendPlacement = LegendPlacement.Outside;
             //By default the first axis is on the left, the second at the bottom
-            var xLinearAxis = new LinearAxis
+            var verticalAxis = new LinearAxis
             {
                 Position = AxisPosition.Left,
                 TextColor = themeForeground,
@@ -66,9 +66,9 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 AxislineStyle = LineStyle.Solid,
                 IsZoomEnabled = true
             };
-            // Despite its name, this is the horizontal (bottom) axis. Zoom is disabled on it, so
+            // This is the horizontal (bottom) axis. Zoom is disabled on it, so
             // only the vertical range can be zoomed.
-            var yLinearAxis = new LinearAxis
+            var horizontalAxis = new LinearAxis
             {
                 Position = AxisPosition.Bottom,
                 TextColor = themeForeground,
@@ -83,8 +83,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
             };
 
             // Order matters: AxisChangedDelegate treats Axes[0] as the vertical axis.
-            plotModel.Axes.Add(xLinearAxis);
-            plotModel.Axes.Add(yLinearAxis);
+            plotModel.Axes.Add(verticalAxis);
+            plotModel.Axes.Add(horizontalAxis);
             // The border uses the background colour and zero thickness, so no frame is drawn
             // around the plot area.
             plotModel.PlotAreaBorderColor = themeBackground;
@@ -198,7 +198,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
             plotModel.LegendPosition = LegendPosition.TopLeft;
             plotModel.LegendPlacement = LegendPlacement.Outside;
             //By default the first axis is on the left, the second at the bottom
-            var xLinearAxis = new LinearAxis
+            var verticalAxis = new LinearAxis
             {
                 Position = AxisPosition.Left,
                 TextColor = themeForeground,
@@ -212,7 +212,7 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 AxislineStyle = LineStyle.Solid,
                 IsZoomEnabled = true
             };
-            var yLinearAxis = new LinearAxis
+            var horizontalAxis = new LinearAxis
             {
                 Position = AxisPosition.Bottom,
                 TextColor = themeForeground,
@@ -228,12 +228,12 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
 
             // Either axis changing (pan, zoom, resize) triggers the vertical refit. The refit
             // itself zooms Axes[0], which raises this event again.
-            xLinearAxis.TransformChanged += (sender, e) => AxisChangedDelegate(plotModel);
-            yLinearAxis.TransformChanged += (sender, e) => AxisChangedDelegate(plotModel);
+            verticalAxis.TransformChanged += (sender, e) => AxisChangedDelegate(plotModel);
+            horizontalAxis.TransformChanged += (sender, e) => AxisChangedDelegate(plotModel);
 
             // Left axis first, so it becomes Axes[0], which AxisChangedDelegate rescales.
-            plotModel.Axes.Add(xLinearAxis);
-            plotModel.Axes.Add(yLinearAxis);
+            plotModel.Axes.Add(verticalAxis);
+            plotModel.Axes.Add(horizontalAxis);
             plotModel.PlotAreaBorderColor = themeBackground;
             plotModel.PlotAreaBorderThickness = new OxyThickness(0.0, 0.0, 0.0, 0.0);
             //Add Crosshair:
