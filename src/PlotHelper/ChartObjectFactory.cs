@@ -106,10 +106,10 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                 if (plotModel.Series.Any(x => x is ScatterSeries scatterSeries && scatterSeries?.Points.Count > 0))
                 {
                     //Find the min & max Y of all points:
-                    var xMinimum = double.MaxValue;
+                    var yMinimum = double.MaxValue;
                     // These start at opposite extremes, so the first point sets both the minimum
                     // and the maximum.
-                    var xMaximum = double.MinValue;
+                    var yMaximum = double.MinValue;
                     // The Y values of every scatter series feed the shared minimum and maximum,
                     // including series with no points.
                     var xPointsOfScatterSeriesList = plotModel.Series.Where(x => x is ScatterSeries).Select(x => (x as ScatterSeries)?.Points).ToList();
@@ -117,8 +117,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                     {
                         for (var j = 0; j < xPointsOfScatterSeriesList[i].Count; j++)
                         {
-                            xMinimum = Math.Min(xMinimum, xPointsOfScatterSeriesList[i][j].Y);
-                            xMaximum = Math.Max(xMaximum, xPointsOfScatterSeriesList[i][j].Y);
+                            yMinimum = Math.Min(yMinimum, xPointsOfScatterSeriesList[i][j].Y);
+                            yMaximum = Math.Max(yMaximum, xPointsOfScatterSeriesList[i][j].Y);
                         }
                     }
 
@@ -129,23 +129,23 @@ namespace Pegasus.Client.Core.CommonUI.PlotHelper
                     {
                         for (var j = 0; j < xPointsOfLineSeriesList[i].Count; j++)
                         {
-                            xMinimum = Math.Min(xMinimum, xPointsOfLineSeriesList[i][j].Y);
-                            xMaximum = Math.Max(xMaximum, xPointsOfLineSeriesList[i][j].Y);
+                            yMinimum = Math.Min(yMinimum, xPointsOfLineSeriesList[i][j].Y);
+                            yMaximum = Math.Max(yMaximum, xPointsOfLineSeriesList[i][j].Y);
                         }
                     }
 
                     // Example: a Y range of 2..12 gives a margin of 1 and an axis range of 1..13.
-                    var zoomMargin = (xMaximum - xMinimum) * 0.1;
+                    var zoomMargin = (yMaximum - yMinimum) * 0.1;
                     // When all points share one Y value, the padding is 10% of that value. For
                     // example, Y = 5 gives an axis range of 4.5..5.5.
-                    if (zoomMargin == 0) zoomMargin = xMinimum * 0.1;
+                    if (zoomMargin == 0) zoomMargin = yMinimum * 0.1;
                     // A negative single value gives a negative margin. Flipping its sign keeps the
                     // minimum below the maximum, so Y = -5 gives -5.5..-4.5.
                     if (zoomMargin < 0) zoomMargin *= -1;
                     // Zoom is enabled only for this call and disabled afterwards, so the user
                     // cannot change the vertical range by zooming once the first rescale has run.
                     plotModel.Axes[0].IsZoomEnabled = true;
-                    plotModel.Axes[0].Zoom(xMinimum - zoomMargin, xMaximum + zoomMargin);
+                    plotModel.Axes[0].Zoom(yMinimum - zoomMargin, yMaximum + zoomMargin);
                     plotModel.Axes[0].IsZoomEnabled = false;
                 }
             }
