@@ -205,11 +205,11 @@ namespace Pegasus.Client.Core.CommonUI.Header
             get => _setupCommand;
             set => SetProperty(ref _setupCommand, value);
         }
-        private DelegateCommand _bankCommand;
+        private DelegateCommand _blankCommand;
         public DelegateCommand BlankCommand
         {
-            get => _bankCommand;
-            set => SetProperty(ref _bankCommand, value);
+            get => _blankCommand;
+            set => SetProperty(ref _blankCommand, value);
         }
         private DelegateCommand _measureCommand;
         public DelegateCommand MeasureCommand
