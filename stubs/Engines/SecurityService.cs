@@ -18,7 +18,7 @@ namespace Engines
     public class SecurityService : ISecurityService
     {
         /// <summary>
-        /// The audit trail, oldest first. Lock it to read while jobs run.
+        /// The audit trail, oldest first. Lock it to read while server replies may still add to it.
         /// </summary>
         public List<AuditRecord> AuditTrail { get; } = new List<AuditRecord>();
 
