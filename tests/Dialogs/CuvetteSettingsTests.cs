@@ -37,7 +37,7 @@ public class CuvetteSettingsTests : DialogTestBase
         vm.SelectedPathlength = vm.Pathlengths[1];
         vm.IsHeaterOn = true;
 
-        var sent = H.Instrument.Settings;
+        var sent = Host.Instrument.Settings;
         Assert.Equal((true, 37, 3), (sent.HeaterOn, sent.HeaterTargetTemp, sent.StirrerSpeed));
         Assert.True(GlobalSettings.UseCuvette);
         vm.OnDialogClosed();
@@ -70,12 +70,12 @@ public class CuvetteSettingsTests : DialogTestBase
         ConfigurationData.StirSpeed = StirSpeedEnum.Speed5;
         var vm = Open();
         Assert.Equal((true, StirSpeedEnum.Speed5), (vm.IsHeaterOn, vm.SelectedStirSpeed.Value));
-        Assert.Equal((true, 37, 5), (H.Instrument.Settings.HeaterOn, H.Instrument.Settings.HeaterTargetTemp, H.Instrument.Settings.StirrerSpeed));
+        Assert.Equal((true, 37, 5), (Host.Instrument.Settings.HeaterOn, Host.Instrument.Settings.HeaterTargetTemp, Host.Instrument.Settings.StirrerSpeed));
 
         vm.IsCuvetteActive = false;
 
         Assert.Equal((false, StirSpeedEnum.Off), (vm.IsHeaterOn, vm.SelectedStirSpeed.Value));
-        Assert.Equal((false, 0, 0), (H.Instrument.Settings.HeaterOn, H.Instrument.Settings.HeaterTargetTemp, H.Instrument.Settings.StirrerSpeed));
+        Assert.Equal((false, 0, 0), (Host.Instrument.Settings.HeaterOn, Host.Instrument.Settings.HeaterTargetTemp, Host.Instrument.Settings.StirrerSpeed));
         Assert.Equal((false, false), (ConfigurationData.UseCuvette, GlobalSettings.UseCuvette));
         vm.OnDialogClosed();
     }
@@ -90,7 +90,7 @@ public class CuvetteSettingsTests : DialogTestBase
         vm.IsHeaterOn = true;
 
         Assert.False(vm.HasCuvette);
-        Assert.False(H.Instrument.Settings.HeaterOn);
+        Assert.False(Host.Instrument.Settings.HeaterOn);
         Assert.False(ConfigurationData.UseCuvette);
         vm.OnDialogClosed();
     }

@@ -11,7 +11,7 @@ using Xunit;
 // the application does at start-up; view models are built by its container where it can.
 public abstract class DialogTestBase : IDisposable
 {
-    protected readonly Engines.Host H = new Engines.Host();
+    protected readonly Engines.Host Host = new Engines.Host();
     protected readonly string Folder = Path.Combine(Path.GetTempPath(), "dlgtests-" + Guid.NewGuid().ToString("N"));
 
     protected DialogTestBase()
@@ -21,7 +21,7 @@ public abstract class DialogTestBase : IDisposable
         GlobalSettings.AutoExportFolder = Path.Combine(Folder, "auto");
     }
 
-    protected T Resolve<T>() => H.Container.Resolve<T>();
+    protected T Resolve<T>() => Host.Container.Resolve<T>();
 
     // Waits for a reply from a stand-in server (they answer on another thread).
     protected static void WaitUntil(Func<bool> condition, int ms = 5000)

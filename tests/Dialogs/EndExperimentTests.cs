@@ -27,7 +27,7 @@ public class EndExperimentTests : DialogTestBase
     private string[] AutoExported() =>
         Directory.Exists(GlobalSettings.AutoExportFolder) ? Directory.GetFiles(GlobalSettings.AutoExportFolder).Select(Path.GetFileName).OrderBy(n => n).ToArray() : new string[0];
 
-    private List<Engines.AuditRecord> Audits(AuditEventId id) => H.Security.AuditTrail.Where(a => a.EventId == id).ToList();
+    private List<Engines.AuditRecord> Audits(AuditEventId id) => Host.Security.AuditTrail.Where(a => a.EventId == id).ToList();
 
     [Fact]
     public void EndExperimentSavesNameAndTagsAutoExportsAndReturnsTheName()
@@ -46,7 +46,7 @@ public class EndExperimentTests : DialogTestBase
         WaitUntil(() => closed() != null);
         Assert.Equal(ButtonResult.OK, closed().Result);
         Assert.Equal("Run 7", closed().Parameters.GetValue<string>("ExperimentName"));
-        var saved = H.DataEngine.Experiments[_id];
+        var saved = Host.DataEngine.Experiments[_id];
         Assert.Equal("Run 7", saved.Name);
         Assert.Equal(new[] { "pH" }, saved.Tags);
         Assert.Single(Audits(AuditEventId.Experiment));
@@ -64,7 +64,7 @@ public class EndExperimentTests : DialogTestBase
     public void SigningPolicyKeepsTheDialogOpenForSignature(bool noSecurity, bool policy, bool signs)
     {
         GlobalSettings.HasNoSecurity = noSecurity;
-        H.Security.Policies["options ForceSignExperiment"] = policy;
+        Host.Security.Policies["options ForceSignExperiment"] = policy;
         var vm = Resolve<EndExperimentWithSignViewModel>();
         var closed = Closed(vm);
         vm.OnDialogOpened(Opening());
@@ -81,7 +81,7 @@ public class EndExperimentTests : DialogTestBase
     [Fact]
     public void CancelledSignatureIsAuditedAndTheNameReturned()
     {
-        H.Security.Policies["options ForceSignExperiment"] = true;
+        Host.Security.Policies["options ForceSignExperiment"] = true;
         var vm = Resolve<EndExperimentWithSignViewModel>();
         var closed = Closed(vm);
         vm.OnDialogOpened(Opening());
@@ -106,7 +106,7 @@ public class EndExperimentTests : DialogTestBase
         vm.SaveCommand.Execute();
 
         WaitUntil(() => closed() != null);
-        Assert.False(H.DataEngine.Experiments.ContainsKey(_id));
+        Assert.False(Host.DataEngine.Experiments.ContainsKey(_id));
         Assert.Empty(Audits(AuditEventId.Experiment));
         WaitUntil(() => AutoExported().Length == 2);
         Assert.Equal(new[] { _id + " Data.tsv", _id + " Spectra.tsv" }, AutoExported());
@@ -126,7 +126,7 @@ public class EndExperimentTests : DialogTestBase
         vm.CloseCommand.Execute(button);
 
         Assert.Equal(expected, closed().Result);
-        Assert.Equal(saved, H.DataEngine.Experiments.ContainsKey(_id));
+        Assert.Equal(saved, Host.DataEngine.Experiments.ContainsKey(_id));
         Assert.Equal(saved ? 1 : 0, Audits(AuditEventId.NormalExperimentNameDataChange).Count);
         WaitUntil(() => AutoExported().Length == 2);
         WaitUntil(() => !GlobalSettings.IsAutoExport);
@@ -153,7 +153,7 @@ public class EndExperimentTests : DialogTestBase
 
         Assert.Equal(ButtonResult.OK, closed().Result);
         WaitUntil(() => Audits(AuditEventId.DataReview).Count == 1);
-        Assert.Equal(new[] { "pH", "B", "C" }, H.DataEngine.Experiments[_id].Tags);
+        Assert.Equal(new[] { "pH", "B", "C" }, Host.DataEngine.Experiments[_id].Tags);
     }
 
     [Fact]
@@ -164,7 +164,7 @@ public class EndExperimentTests : DialogTestBase
         vm.CloseCommand.Execute("Cancel");
 
         Assert.Equal(ButtonResult.Cancel, closed().Result);
-        Assert.False(H.DataEngine.Experiments.ContainsKey(_id));
+        Assert.False(Host.DataEngine.Experiments.ContainsKey(_id));
     }
 
     // A tag must be non-empty and new, ignoring case.

@@ -15,7 +15,7 @@ public class ExportTests : DialogTestBase
     {
         var vm = Resolve<ExportDataDialogViewModel>();
         vm.OnDialogOpened(new DialogParameters { { "ExperimentDetails", experiments.ToList() } });
-        H.FolderBrowser.SelectedFolder = Path.Combine(Folder, "export");
+        Host.FolderBrowser.SelectedFolder = Path.Combine(Folder, "export");
         vm.SaveAsCommand.Execute();
         vm.ExportTblTsv = vm.ExportIndividualTsv = vm.ExportTsv = vm.ExportResTsv = vm.ExportNED = vm.ExportDnaRnaDecon = vm.ExportSql = false;
         return vm;
@@ -37,7 +37,7 @@ public class ExportTests : DialogTestBase
         WaitUntil(() => vm.Processed == 4);
         Assert.Equal(new[] { "Run A Data.tsv", "Run A Spectra.tsv", "Run B Data.tsv", "Run B Spectra.tsv" },
             Directory.GetFiles(vm.SavedPath).Select(Path.GetFileName).OrderBy(n => n));
-        Assert.Contains(H.Security.AuditTrail, a => a.EventId == AuditEventId.ExportData);
+        Assert.Contains(Host.Security.AuditTrail, a => a.EventId == AuditEventId.ExportData);
     }
 
     // All formats ticked: only those the application offers are exported (the type is the fallback key).
@@ -61,7 +61,7 @@ public class ExportTests : DialogTestBase
     [Fact]
     public void PolicyCanForbidTheInstrumentDataFile()
     {
-        H.Security.Policies["options PreventExportToInstrumentDataFile"] = true;
+        Host.Security.Policies["options PreventExportToInstrumentDataFile"] = true;
         var vm = Open(Experiment("Run", "NucleicAcid"));
         vm.ExportSql = true;
 

@@ -58,7 +58,7 @@ public class HelpHeaderTests : DialogTestBase
     }
 
     // The host has no region manager or file dialogs here; the icon does not use them.
-    private HeaderViewModel Header() => new HeaderViewModel(null, H.Security, H.Events, null, null, H.Instrument);
+    private HeaderViewModel Header() => new HeaderViewModel(null, Host.Security, Host.Events, null, null, Host.Instrument);
 
     // Connected only when the instrument, the measure server and every monitored service are up.
     [Theory]
@@ -85,7 +85,7 @@ public class HelpHeaderTests : DialogTestBase
     {
         var vm = Header();
         TroubleShootHelper.ServicesStatus["DataEngine"] = services;
-        H.Events.GetEvent<PubSubEvent<ISystemHealthyStateChanged>>().Publish(new SystemHealthyStateChanged { IsHealthy = healthy });
+        Host.Events.GetEvent<PubSubEvent<ISystemHealthyStateChanged>>().Publish(new SystemHealthyStateChanged { IsHealthy = healthy });
 
         Assert.Equal(ApplicationResources.GetImageUriByKey(icon), vm.InstrumentStatusImageSource);
         TroubleShootHelper.ServicesStatus.Clear();
@@ -98,7 +98,7 @@ public class HelpHeaderTests : DialogTestBase
     [InlineData(2, 0)]
     public void TroubleshootStepShowsOneStateAtATime(int before, int after)
     {
-        var step = new TroubleShootItemViewModel(null, H.Events);
+        var step = new TroubleShootItemViewModel(null, Host.Events);
         var show = new Action[] { () => step.WaitingIconVisibility = true, () => step.ErrorIconVisibility = true, () => step.SucceedIconVisibility = true };
         show[before]();
         show[after]();

@@ -60,7 +60,7 @@ public class ResultDialogTests : DialogTestBase
         vm.OnDialogOpened(new DialogParameters());
         vm.CloseDialogCommand.Execute("true");
 
-        H.Events.GetEvent<DialogCloseEvent>().Publish("LowerArmDialog");
+        Host.Events.GetEvent<DialogCloseEvent>().Publish("LowerArmDialog");
 
         Assert.Equal(1, closes);
     }

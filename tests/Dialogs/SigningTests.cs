@@ -27,7 +27,7 @@ public class SigningTests : DialogTestBase
     [InlineData("options PreventSignReasonEntry", true, false)]
     public void PoliciesForbidCancelOrOwnReason(string policy, bool allowCancel, bool allowOwnReason)
     {
-        H.Security.Policies[policy] = true;
+        Host.Security.Policies[policy] = true;
         var vm = Resolve<SignDialogViewModel>();
         vm.OnDialogOpened(new DialogParameters());
 
@@ -51,12 +51,12 @@ public class SigningTests : DialogTestBase
     public void OverviewListsTheExperimentsSignatures()
     {
         var id = Guid.NewGuid();
-        H.SignatureEngine.SignExperiment(id, "ana", "Reviewed");
-        H.SignatureEngine.SignExperiment(id, "ben", "Approved");
+        Host.SignatureEngine.SignExperiment(id, "ana", "Reviewed");
+        Host.SignatureEngine.SignExperiment(id, "ben", "Approved");
         var vm = Resolve<SignatureOverviewDialogViewModel>();
         vm.OnDialogOpened(new DialogParameters
         {
-            { "Title", "Signatures" }, { "Name", "Run 7" }, { "Signed", true }, { "Signatures", H.SignatureEngine.GetSignatures(id) }
+            { "Title", "Signatures" }, { "Name", "Run 7" }, { "Signed", true }, { "Signatures", Host.SignatureEngine.GetSignatures(id) }
         });
 
         Assert.Equal(("Signatures", "Run 7", Strings.VerifySuccessful), (vm.Title, vm.Name, vm.Message));

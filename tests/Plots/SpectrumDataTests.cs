@@ -22,12 +22,12 @@ public class SpectrumDataTests
     private static DataVector Spectrum(string title = "S1") =>
         new DataVector(title, AxisTypes.Wavelength, new[] { 259.0, 260, 261 }, AxisTypes.Absorbance, new[] { 0.9, 1.0, 1.1 });
 
-    private static string Ser(object value) => TypeSerializer.SerializeToString(value);
+    private static string Serialize(object value) => TypeSerializer.SerializeToString(value);
 
     private static MeasurementTO Measurement(string type, Dictionary<string, string> blob) => new MeasurementTO
     {
         Id = Guid.NewGuid(), SampleName = "dna 1", MeasurementType = type, AppType = "MicroArray^Cy3", DateTime = 42,
-        Blob = Encoding.UTF8.GetBytes(Ser(blob))
+        Blob = Encoding.UTF8.GetBytes(Serialize(blob))
     };
 
     [Fact]
@@ -61,8 +61,8 @@ public class SpectrumDataTests
     {
         var m = Measurement("Sample", new Dictionary<string, string>
         {
-            { "WorkflowArgs", Ser(new Dictionary<string, string> { { "ConcUnit", "Picogram" }, { "Factor", "50" } }) },
-            { "QuantResults", Ser(new Dictionary<string, string> { { "AvgConc", "1234.5" }, { "PureAvrConc", "1200" }, { "Contaminants", "Protein" } }) },
+            { "WorkflowArgs", Serialize(new Dictionary<string, string> { { "ConcUnit", "Picogram" }, { "Factor", "50" } }) },
+            { "QuantResults", Serialize(new Dictionary<string, string> { { "AvgConc", "1234.5" }, { "PureAvrConc", "1200" }, { "Contaminants", "Protein" } }) },
             { "Spectrum", JsonConvert.SerializeObject(Spectrum()) }
         });
 
@@ -100,8 +100,8 @@ public class SpectrumDataTests
     {
         var blob = new Dictionary<string, string>
         {
-            { "Deviations", Ser(new Dictionary<int, float[]> { { 1000, new[] { 0.01f, 0.02f, 0.03f } }, { 200, new[] { 0.04f, 0.05f } } }) },
-            { "QuantResults", Ser(new Dictionary<string, string> { { "PassFailStatus", "Pass" } }) }
+            { "Deviations", Serialize(new Dictionary<int, float[]> { { 1000, new[] { 0.01f, 0.02f, 0.03f } }, { 200, new[] { 0.04f, 0.05f } } }) },
+            { "QuantResults", Serialize(new Dictionary<string, string> { { "PassFailStatus", "Pass" } }) }
         };
         var extractor = new PerformanceResultsExtractor(SerializationExtension.DeserializeFromBytes<Dictionary<string, string>>(Measurement("Sample", blob).Blob));
         var count = 0;
@@ -134,7 +134,7 @@ public class SpectrumDataTests
         var extractor = new IntensityCheckResultsExtractor(true, new Dictionary<string, string>
         {
             { "CuvetteUvSpectrum", JsonConvert.SerializeObject(Spectrum()) },
-            { "QuantResults", Ser(new Dictionary<string, string> { { "CuvetteUvStatus", "Passed" }, { "UvStatus", "Failed" } }) }
+            { "QuantResults", Serialize(new Dictionary<string, string> { { "CuvetteUvStatus", "Passed" }, { "UvStatus", "Failed" } }) }
         });
 
         var uv = extractor.ProcessUV();
