@@ -21,8 +21,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
             _axisMin = min;
             _axisMax = max;
             // The original range is kept so that closing with a validation error can restore it.
-            _origXMax = max;
-            _origXMin = min;
+            _origMax = max;
+            _origMin = min;
             if (xAxis)
             {
 
@@ -46,8 +46,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
 
         #region Properties
 
-        private double _origXMin;
-        private double _origXMax;
+        private double _origMin;
+        private double _origMax;
 
         public DelegateCommand<Window> OKCommand { get; }
         private string _title;
@@ -116,8 +116,8 @@ namespace Pegasus.Client.Core.CommonUI.PlotView
         {
             if (ErrorMax || ErrorMin)
             {
-                _axisMin = _origXMin;
-                _axisMax = _origXMax;
+                _axisMin = _origMin;
+                _axisMax = _origMax;
             }
             view?.Close();
         }
