@@ -439,12 +439,12 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 // A null name becomes an empty label, so the length and width calculation below
                 // cannot throw.
                 string tmpTitle = colTitle ?? "";
-                bool workingSelectedName = true;
+                bool isSelected = true;
                 foreach (ExtraColumnValue col in this.ExtraColumnsHolder)
                 {
                     if (col.ColLabel == tmpTitle)
                     {
-                        workingSelectedName = col.ColSelected;
+                        isSelected = col.ColSelected;
                     }
                 }
 
@@ -454,7 +454,7 @@ namespace Pegasus.Client.Core.CommonUI.Report
                 extraColCustomMethod.Add(new ExtraColumnValue()
                 {
                     ColLabel = tmpTitle,
-                    ColSelected = workingSelectedName,
+                    ColSelected = isSelected,
                     ColumnWidth = tmpWidth > 50 ? tmpWidth : 50
                 });
             }
